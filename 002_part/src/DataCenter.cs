@@ -988,9 +988,7 @@ public class DataCenter
             		}
                     if(i == 0)
                         currentUnlock = 1;
-            		// Column order here is scene, level, xp, step, unlock, maxcollection; the step
-            		// value goes into the xp column while the SceneInfo below has xp 0.
-            		using (dba.InsertInto("mapinfo", new string[]{i + String.Empty, "0", ((i+1) * Config.int_XpStep) + String.Empty, "0", currentUnlock + String.Empty, maxCollection + String.Empty})){}
+            		using (dba.InsertInto("mapinfo", new string[]{i + String.Empty, "0", "0", ((i+1) * Config.int_XpStep) + String.Empty, currentUnlock + String.Empty, maxCollection + String.Empty})){}
             		sceneInfoArray.Add(new SceneInfo(i, 0, 0, (i+1) * Config.int_XpStep, currentUnlock, maxCollection));
             	}
             }

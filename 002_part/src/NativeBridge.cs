@@ -172,7 +172,7 @@ public class NativeBridge : P1818Bridge
 	        case UmengParam.CB_MOREGAME:
 	            if (Chartboost.hasMoreApps(CBLocation.Default))
 	            {
-	                Chartboost.hasMoreApps(CBLocation.Default);
+	                Chartboost.showMoreApps(CBLocation.Default);
 	            }
 	            break;
 	         case UmengParam.NONE:

@@ -1,0 +1,4 @@
+public class CoinPusherScene
+{
+	public const int ROOM_TILE = 0;
+}

@@ -1,0 +1,7 @@
+public enum LightRuningType
+{
+	Normal,
+	RedLight,
+	BlueLight,
+	AllLight
+}

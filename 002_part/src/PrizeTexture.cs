@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PrizeTexture
+{
+	public int typeIndex;
+	public int color;
+	public Texture texture;
+}

@@ -1,0 +1,5 @@
+public struct RewardData
+{
+	public int ca;
+	public int nu;
+}

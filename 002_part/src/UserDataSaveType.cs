@@ -1,0 +1,7 @@
+public enum UserDataSaveType
+{
+	SaveAll,
+	SaveCoinTime,
+	SaveCoinDiamondCount,
+	SaveMaxBonusNumber
+}

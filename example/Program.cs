@@ -1,0 +1,184 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+// The start: plays the engine's host. It builds the scenes and prefabs, starts the bridge's plugin, loads Loading and
+// reads the player's input and the physics engine's contacts as commands, one a line.
+static class Program
+{
+	static int Main(string[] args)
+	{
+		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+		int at = Array.IndexOf(args, "--data");
+		string data = at >= 0 && at + 1 < args.Length ? args[at + 1] : "data";
+		EngineHost.SetDataPath(System.IO.Path.GetFullPath(data));
+		Screen.width = 720;
+		Screen.height = 1280;
+
+		Scenes.Register();
+		GameObject plugin;
+		using (EngineHost.Building())
+		{
+			Windows.Register();
+			plugin = Windows.Plugin();
+		}
+		NativeBridge.getInstance().initPluginPrefab(plugin);
+		Application.LoadLevel("Loading");
+		EngineHost.Run(1);
+
+		string line;
+		while ((line = Console.In.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+				continue;
+			Console.WriteLine("> " + line);
+			if (!Command(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+				return 0;
+		}
+		EngineHost.Quit();
+		return 0;
+	}
+
+	static bool Command(string[] c)
+	{
+		switch (c[0])
+		{
+			case "tap":
+				EngineHost.MouseUp(0);
+				EngineHost.Frame();
+				break;
+			case "rtap":
+				EngineHost.MouseUp(1);
+				EngineHost.Frame();
+				break;
+			case "back":
+				EngineHost.KeyDown(KeyCode.Escape);
+				EngineHost.Frame();
+				break;
+			case "swipe":
+				Swipe(float.Parse(c[1]));
+				break;
+			case "press":
+				Press(c[1], c.Length > 2 ? c[2] : null);
+				break;
+			case "trigger":
+			case "collide":
+				Contact(c[0] == "trigger", c[1], c[2]);
+				break;
+			case "wait":
+				EngineHost.Run(float.Parse(c[1]));
+				break;
+			case "pause":
+			case "resume":
+				EngineHost.Pause(c[0] == "pause");
+				EngineHost.Frame();
+				break;
+			case "quit":
+				EngineHost.Quit();
+				return false;
+			case "show":
+				Show();
+				break;
+			default:
+				Console.WriteLine("unknown command: " + c[0]);
+				break;
+		}
+		return true;
+	}
+
+	// One finger moves DX pixels across the screen over four frames, then lifts.
+	static void Swipe(float dx)
+	{
+		float x = Screen.width / 2f;
+		EngineHost.Touch(TouchPhase.Began, x, 0);
+		EngineHost.Frame();
+		for (int i = 0; i < 4; i++)
+		{
+			x += dx / 4;
+			EngineHost.Touch(TouchPhase.Moved, x, dx / 4);
+			EngineHost.Frame();
+		}
+		EngineHost.Touch(TouchPhase.Ended, x, 0);
+		EngineHost.Frame();
+	}
+
+	static GameObject Named(string name)
+	{
+		return EngineHost.LiveObjects().Where(g => g.activeInHierarchy).FirstOrDefault(g => g.name == name || Path(g).EndsWith("/" + name));
+	}
+
+	// A button or an animation event: the touched object is set, then the component's public method runs.
+	static void Press(string target, string obj)
+	{
+		string[] tm = target.Split('.');
+		MonoBehaviour mb = EngineHost.LiveObjects().OrderBy(g => g.activeInHierarchy ? 0 : 1)
+			.SelectMany(g => g.GetComponents<MonoBehaviour>()).FirstOrDefault(m => m.GetType().Name == tm[0]);
+		if (mb == null)
+		{
+			Console.WriteLine("no live " + tm[0]);
+			return;
+		}
+		if (obj != null)
+			UICamera.currentTouch.current = Named(obj) ?? new GameObject(obj);
+		MethodInfo m = mb.GetType().GetMethod(tm[1]);
+		if (m == null)
+			Console.WriteLine("no method " + target);
+		else
+			EngineHost.Call(mb, tm[1], m.GetParameters().Length == 1 ? new object[] { obj } : new object[0]);
+		EngineHost.Flush();
+		EngineHost.Frame();
+	}
+
+	static void Contact(bool trigger, string tag, string name)
+	{
+		GameObject other = GameObject.FindWithTag(tag);
+		if (other == null)
+		{
+			Console.WriteLine("no object tagged " + tag);
+			return;
+		}
+		var targets = name == "*" ? EngineHost.LiveObjects().Where(g => g.activeInHierarchy && (g.rigidbody != null || g.rigidbody2D != null)).ToList() : new[] { Named(name) }.Where(g => g != null).ToList();
+		if (targets.Count == 0)
+			Console.WriteLine("no object " + name);
+		foreach (GameObject t in targets)
+		{
+			if (trigger)
+				EngineHost.Trigger(t, other);
+			else
+				EngineHost.Collide(t, other);
+		}
+		EngineHost.Flush();
+		EngineHost.Frame();
+	}
+
+	static string Path(GameObject g)
+	{
+		return g.transform.parent == null ? g.name : Path(g.transform.parent.gameObject) + "/" + g.name;
+	}
+
+	static void Show()
+	{
+		DataCenter dc = DataCenter.getInstance();
+		Console.WriteLine("scene: " + Application.loadedLevelName);
+		Console.WriteLine("coins: " + dc.getCoinCount() + " diamonds: " + dc.getDiamondCount() + " max coins: " + dc.getMaxCoinCount() + " coin time: " + dc.getCoinTime());
+		Console.WriteLine("map scene: " + dc.getCurrentSceneNumber() + " level: " + dc.getCurrentLevelNumber() + " xp: " + dc.getCurrentUserXp() + "/" + dc.getCurrentPassXp() + " total xp: " + dc.getTotalXpCount());
+		Console.WriteLine("bonus: " + dc.getBonusNumber() + "/" + dc.getMaxBonusNumber() + " unlocked prize: " + dc.getPrizeUnlockTo() + " bonus item: " + dc.getBonusItemUnlockTo() + " collection: " + dc.getCollectionUnlockTo());
+		GameObject root = GameObject.Find("UI Root");
+		if (root != null)
+			Console.WriteLine("windows: " + string.Join(", ", root.transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf && g.name.EndsWith("Window")).Select(g => g.name)));
+		foreach (GameObject g in EngineHost.LiveObjects().Where(g => g.activeInHierarchy))
+		{
+			UILabel label = g.GetComponent<UILabel>();
+			if (label != null)
+				Console.WriteLine("label " + Path(g) + " = " + label.text);
+		}
+		GameObject coins = GameObject.Find("CoinPush/CoinRoot");
+		if (coins != null)
+			Console.WriteLine("board: " + string.Join(", ", coins.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name + "@" + t.position)));
+	}
+}
