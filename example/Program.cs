@@ -174,8 +174,11 @@ static class Program
 		foreach (GameObject g in EngineHost.LiveObjects().Where(g => g.activeInHierarchy))
 		{
 			UILabel label = g.GetComponent<UILabel>();
+			UISprite sprite = g.GetComponent<UISprite>();
 			if (label != null)
 				Console.WriteLine("label " + Path(g) + " = " + label.text);
+			if (sprite != null && sprite.spriteName != null)
+				Console.WriteLine("sprite " + Path(g) + " = " + sprite.spriteName);
 		}
 		GameObject coins = GameObject.Find("CoinPush/CoinRoot");
 		if (coins != null)
