@@ -8,13 +8,30 @@ using UnityEngine;
 
 // The start: plays the engine's host. It builds the scenes and prefabs, starts the bridge's plugin, loads Loading and
 // reads the player's input and the physics engine's contacts as commands, one a line.
-static class Program
+public static class Program
 {
 	static int Main(string[] args)
 	{
-		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		int at = Array.IndexOf(args, "--data");
-		string data = at >= 0 && at + 1 < args.Length ? args[at + 1] : "data";
+		Boot(at >= 0 && at + 1 < args.Length ? args[at + 1] : "data");
+		string line;
+		while ((line = Console.In.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+				continue;
+			Console.WriteLine("> " + line);
+			if (!Command(line))
+				return 0;
+		}
+		EngineHost.Quit();
+		return 0;
+	}
+
+	// Sets up the host and loads Loading, which goes on to SelectLevel.
+	public static void Boot(string data)
+	{
+		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 		EngineHost.SetDataPath(System.IO.Path.GetFullPath(data));
 		Screen.width = 720;
 		Screen.height = 1280;
@@ -29,23 +46,12 @@ static class Program
 		NativeBridge.getInstance().initPluginPrefab(plugin);
 		Application.LoadLevel("Loading");
 		EngineHost.Run(1);
-
-		string line;
-		while ((line = Console.In.ReadLine()) != null)
-		{
-			line = line.Trim();
-			if (line.Length == 0 || line.StartsWith("#"))
-				continue;
-			Console.WriteLine("> " + line);
-			if (!Command(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
-				return 0;
-		}
-		EngineHost.Quit();
-		return 0;
 	}
 
-	static bool Command(string[] c)
+	// One command of the table in the README; false once the app has quit.
+	public static bool Command(string line)
 	{
+		string[] c = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		switch (c[0])
 		{
 			case "tap":
@@ -177,6 +183,8 @@ static class Program
 			UISprite sprite = g.GetComponent<UISprite>();
 			if (label != null)
 				Console.WriteLine("label " + Path(g) + " = " + label.text);
+			if (g.GetComponent<UIButton>() != null)
+				Console.WriteLine("button " + Path(g));
 			if (sprite != null && sprite.spriteName != null)
 				Console.WriteLine("sprite " + Path(g) + " = " + sprite.spriteName);
 		}

@@ -65,6 +65,7 @@ static class Scenes
 		lw.sureWindow = Inactive("SureWindow", lw.gameObject);
 		lw.dimamondLabel = Add<UILabel>("Label", lw.sureWindow);
 		lw.DiamondsWindow = Inactive("DiamondsWindow", lw.gameObject);
+		Button("Btn_Shop", lw.DiamondsWindow);
 		lw.btn_Google = Button("Btn_Google", lw.gameObject);
 		lw.btn_SignOut = Button("Btn_SignOut", lw.gameObject);
 
