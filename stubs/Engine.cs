@@ -127,8 +127,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static bool Has(Component c, string name) { return Find(c.GetType(), name, 0) != null; }
-
 		internal static void SendToAll(string name, params object[] args)
 		{
 			foreach (GameObject go in Live().Where(g => g.activeInHierarchy))
@@ -180,8 +178,6 @@ namespace UnityEngine
 				return false;
 			if (r.wait is AsyncOperation)
 				return ((AsyncOperation)r.wait).isDone;
-			if (r.wait is WaitForSeconds)
-				return Time.time >= ((WaitForSeconds)r.wait).until;
 			if (r.wait is Coroutine)
 				return ((Coroutine)r.wait).routine.done;
 			return true;

@@ -1,6 +1,5 @@
 // Stand-in for the NGUI user-interface library: widgets hold what the scripts set; buttons call their delegates when the host presses them.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public class AnchorPoint : ICopy
@@ -49,15 +48,6 @@ public class EventDelegate
 	public MonoBehaviour target;
 	public string methodName;
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
-
-	public void Execute()
-	{
-		if (target == null)
-			return;
-		MethodInfo m = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
-		if (m != null)
-			EngineHost.Call(target, methodName);
-	}
 }
 
 public class UIButton : MonoBehaviour

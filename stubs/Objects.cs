@@ -42,7 +42,6 @@ namespace UnityEngine
 		}
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj); }
-		public static void Destroy(Object obj, float t) { Engine.Destroy(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj is Component ? ((Component)obj).gameObject : obj as GameObject;
@@ -59,7 +58,6 @@ namespace UnityEngine
 		public int layer;
 		Transform tf;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -349,7 +347,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform Find(string n) { return FindChild(n); }
 
 		public Vector3 localPosition { get { return lpos; } set { lpos = value; } }
 		public Quaternion localRotation { get { return lrot; } set { lrot = value; } }
@@ -385,6 +382,5 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 		public void Translate(float x, float y, float z) { position = position + rotation * new Vector3(x, y, z); }
-		public void Translate(Vector3 v) { Translate(v.x, v.y, v.z); }
 	}
 }

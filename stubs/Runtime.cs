@@ -7,7 +7,7 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor }
-	public enum KeyCode { None, Escape, Menu }
+	public enum KeyCode { None, Escape }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public static class Time
@@ -30,7 +30,6 @@ namespace UnityEngine
 		static HashSet<int> mouseUp = new HashSet<int>(), nextMouseUp = new HashSet<int>();
 		static HashSet<KeyCode> keyDown = new HashSet<KeyCode>(), nextKeyDown = new HashSet<KeyCode>();
 		static List<Touch> touches = new List<Touch>(), nextTouches = new List<Touch>();
-		public static Vector3 mousePosition;
 
 		public static bool GetMouseButtonUp(int button) { return mouseUp.Contains(button); }
 		public static bool GetKeyDown(KeyCode key) { return keyDown.Contains(key); }
@@ -132,15 +131,9 @@ namespace UnityEngine
 
 	public class YieldInstruction { }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal float until;
-		public WaitForSeconds(float seconds) { until = Time.time + seconds; }
-	}
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1 : 0; } }
 	}
 	public sealed class Coroutine : YieldInstruction { internal Engine.Routine routine; }
 
@@ -148,7 +141,6 @@ namespace UnityEngine
 	{
 		// The engine's log goes to standard error, apart from what the game and the stand-ins print.
 		public static void Log(object message) { Console.Error.WriteLine("[log] " + message); }
-		public static void LogError(object message) { Console.Error.WriteLine("[error] " + message); }
 	}
 
 	public static class Handheld
