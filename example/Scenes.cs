@@ -110,20 +110,7 @@ static class Scenes
 		GameObject ui = Cameras();
 		Camera uiCamera = GameObject.Find("UI Root/Camera").GetComponent<Camera>();
 
-		GameObject board = Obj("CoinPush");
-		CoinPush cp = board.AddComponent<CoinPush>();
-		cp.CoinBornPoint = Obj("CoinBornPoint", board, 0, 2, 1);
-		cp.leftBornPoint = Obj("LeftBornPoint", board, -1, 2, 0);
-		cp.rightBornPoint = Obj("RightBornPoint", board, 1, 2, 0);
-		cp.getboxBornPoint = Obj("GetBoxBornPoint", board, 0, 2, -1);
-		cp.font3DBornPoint = Obj("Font3DBornPoint", board, 0, 1, -1);
-		cp.CoinRoot = Obj("CoinRoot", board);
-		cp.underBoardShake = Add<Animation>("UnderBoard", board);
-		cp.underBoardShake.tag = "UnderBoard";
-		Obj("DeadBox", board, -2, -1, 0, "DeadBox");
-		Obj("GetBox", board, 0, -1, -2, "GetBox");
-		Obj("CheckBall", board, 0, 0, -1, "CheckBall");
-
+		// The pool starts before the board, which takes the saved objects out of it.
 		ObjectPool pool = Obj("ObjectPool").AddComponent<ObjectPool>();
 		List<GameObject> prefabs = new List<GameObject>();
 		foreach (object n in Enum.GetValues(typeof(CoinNumber)))
@@ -140,6 +127,20 @@ static class Scenes
 		pool.objectsBufferSize = new int[] { 10, 3, 3, 3, 3 };
 		pool.objectsBufferDefaultSize = 2;
 		pool.objectPartical = EngineHost.MakePrefab(Obj("Partical"));
+
+		GameObject board = Obj("CoinPush");
+		CoinPush cp = board.AddComponent<CoinPush>();
+		cp.CoinBornPoint = Obj("CoinBornPoint", board, 0, 2, 1);
+		cp.leftBornPoint = Obj("LeftBornPoint", board, -1, 2, 0);
+		cp.rightBornPoint = Obj("RightBornPoint", board, 1, 2, 0);
+		cp.getboxBornPoint = Obj("GetBoxBornPoint", board, 0, 2, -1);
+		cp.font3DBornPoint = Obj("Font3DBornPoint", board, 0, 1, -1);
+		cp.CoinRoot = Obj("CoinRoot", board);
+		cp.underBoardShake = Add<Animation>("UnderBoard", board);
+		cp.underBoardShake.tag = "UnderBoard";
+		Obj("DeadBox", board, -2, -1, 0, "DeadBox");
+		Obj("GetBox", board, 0, -1, -2, "GetBox");
+		Obj("CheckBall", board, 0, 0, -1, "CheckBall");
 
 		Obj("Disc").AddComponent<DiscMono>();
 		GameObject leds = Obj("LEDLight");
