@@ -188,6 +188,9 @@ public static class Program
 			if (sprite != null && sprite.spriteName != null)
 				Console.WriteLine("sprite " + Path(g) + " = " + sprite.spriteName);
 		}
+		RouletteBall ball = GameObject.Find("RouletteBall") != null ? GameObject.Find("RouletteBall").GetComponent<RouletteBall>() : null;
+		if (ball != null)
+			Console.WriteLine("roulette: ball " + (ball.renderer.enabled ? "shown" : "hidden") + " speed " + ball.rotateSpeed);
 		GameObject coins = GameObject.Find("CoinPush/CoinRoot");
 		if (coins != null)
 			Console.WriteLine("board: " + string.Join(", ", coins.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name + "@" + t.position)));

@@ -125,6 +125,9 @@ public class DataCenter
 		string timeKeyName = "offlinecointime";
 		if( start )
 		{
+			// Any pending reminder is cancelled once the player is back, whether or not coins are
+			// granted.
+			NativeBridge.getInstance().stopLocalNotification();
 			if(PlayerPrefs.HasKey(timeKeyName))
 			{
 				// Seconds since the timestamp written on the last pause or quit, both measured
@@ -153,9 +156,6 @@ public class DataCenter
 					modifyCoinBy(maxCoinCount - tempCoinCount);
 				}
 			}
-			// Any pending reminder is cancelled once the player is back, whether or not coins were
-			// granted.
-			NativeBridge.getInstance().stopLocalNotification();
 		}
 		else
 		{
