@@ -183,11 +183,15 @@ public static class Program
 			UISprite sprite = g.GetComponent<UISprite>();
 			if (label != null)
 				Console.WriteLine("label " + Path(g) + " = " + label.text);
+			if (g.GetComponent<UISlider>() != null)
+				Console.WriteLine("slider " + Path(g) + " = " + g.GetComponent<UISlider>().value.ToString("0.00"));
 			if (g.GetComponent<UIButton>() != null)
 				Console.WriteLine("button " + Path(g));
 			if (sprite != null && sprite.spriteName != null)
 				Console.WriteLine("sprite " + Path(g) + " = " + sprite.spriteName);
 		}
+		if (DiscMono.instance)
+			Console.WriteLine("disc: speed " + Config.float_DiscRotateSpeed.ToString("0.0") + " angle " + DiscMono.instance.transform.eulerAngles.y.ToString("0.0"));
 		RouletteBall ball = GameObject.Find("RouletteBall") != null ? GameObject.Find("RouletteBall").GetComponent<RouletteBall>() : null;
 		if (ball != null)
 			Console.WriteLine("roulette: ball " + (ball.renderer.enabled ? "shown" : "hidden") + " speed " + ball.rotateSpeed);

@@ -133,6 +133,9 @@ public class FlowJobTests
 		string o = Run(data, Cmds(Enter, "press MainWindow.BuildWindow GradeWindow", "show"));
 		Assert.Contains("windows: MainWindow, GradeWindow", o);
 		Assert.Contains("label UI Root/GradeWindow/IslandLabel = 300000", o);
+		// 300000 XP is in the third band: 50000 of its 450000.
+		Assert.Contains("slider UI Root/GradeWindow/ScrollView/Btn3/Slider = 0.11", o);
+		Assert.DoesNotContain("Btn2/Slider", o);
 	}
 
 	[Fact]
@@ -187,7 +190,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job24_TheRedLightHoldsForFiveCoinDropsThenTheBlueLightCanTakeOver()
+	public void LedRedModeHoldsForFiveCoinDropsThenTheBlueLightCanTakeOver()
 	{
 		string data = Installed();
 		// A red-light and a blue-light bonus item lying on the board.
@@ -202,6 +205,20 @@ public class FlowJobTests
 		Assert.Contains("bonus: 8/20", red);
 		// The fifth drop ended the red mode, so the blue light is taken.
 		Assert.Contains("[sound] deadbox_blue", After(o, "trigger GetBox LightOn_Blue"));
+	}
+
+	[Fact]
+	public void Job24_TheDiscSpeedsUpThenStopsAndResumes()
+	{
+		string data = Installed();
+		// A speed-up and a stop item lying on the board.
+		Sql(data, "insert into positions values(3,6,0,0,2,-1,0,0,0),(3,13,0,0,2,-1,0,0,0)");
+		string o = Run(data, Cmds(Enter, "trigger GetBox SpeedUp", "show", "wait 10", "show", "trigger GetBox Stop", "wait 1", "show", "wait 2", "show", "wait 10", "show"));
+		string[] discs = Regex.Matches(o, "(?m)^disc: (.*)$").Select(m => m.Groups[1].Value).ToArray();
+		Assert.StartsWith("speed -40.0", discs[0]);
+		Assert.StartsWith("speed -27.7", discs[1]);
+		Assert.Equal(discs[2], discs[3]);
+		Assert.NotEqual(discs[3], discs[4]);
 	}
 
 	[Fact]
