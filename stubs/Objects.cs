@@ -147,13 +147,13 @@ namespace UnityEngine
 		internal GameObject Clone()
 		{
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			List<Component> made = new List<Component>();
+			List<KeyValuePair<Component, Component>> made = new List<KeyValuePair<Component, Component>>();
 			GameObject copy;
 			using (Engine.Defer())
 			{
 				copy = CopyTree(map, made, null);
-				foreach (Component c in made)
-					CopyFields((Component)map.Keys.First(k => map[k] == c), c, map);
+				foreach (KeyValuePair<Component, Component> pair in made)
+					CopyFields(pair.Key, pair.Value, map);
 				copy.name = name + "(Clone)";
 				copy.tf.position = tf.position;
 				copy.tf.rotation = tf.rotation;
@@ -161,7 +161,7 @@ namespace UnityEngine
 			return copy;
 		}
 
-		GameObject CopyTree(Dictionary<object, object> map, List<Component> made, Transform parent)
+		GameObject CopyTree(Dictionary<object, object> map, List<KeyValuePair<Component, Component>> made, Transform parent)
 		{
 			GameObject g = new GameObject(name);
 			g.tag = tag;
@@ -181,13 +181,13 @@ namespace UnityEngine
 				if (ctor != null)
 					ctor.Invoke(n, null);
 				map[c] = n;
-				made.Add(n);
+				made.Add(new KeyValuePair<Component, Component>(c, n));
 				g.Attach(n);
 			}
 			foreach (Transform child in tf.children)
 				child.gameObject.CopyTree(map, made, g.tf);
-			foreach (Component n in made.Where(m => m.go == g))
-				Engine.Awaken(n);
+			foreach (KeyValuePair<Component, Component> pair in made.Where(m => m.Value.go == g))
+				Engine.Awaken(pair.Value);
 			return g;
 		}
 
