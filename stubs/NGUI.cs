@@ -1,4 +1,4 @@
-// Stand-in for the NGUI user-interface library: widgets hold what the scripts set; buttons call their delegates when the host presses them.
+// Stand-in for the NGUI user-interface library: widgets, buttons and their click delegates hold what the scripts set; nothing is drawn.
 using System.Collections.Generic;
 using UnityEngine;
 
