@@ -80,11 +80,16 @@ public class UIcenter
 		return window != null;
 	}
 
+	private void Close(ref GameObject w)
+	{
+		if (w != null)
+			Object.Destroy(w);
+		w = null;
+	}
+
 	public void Clear()
 	{
-		if (window != null)
-			Object.Destroy(window);
-		window = null;
+		Close(ref window);
 	}
 
 	public void BuildQuitWindow()
@@ -95,9 +100,7 @@ public class UIcenter
 
 	public void ClearQuitWindow()
 	{
-		if (quitWindow != null)
-			Object.Destroy(quitWindow);
-		quitWindow = null;
+		Close(ref quitWindow);
 	}
 
 	public void BuildUpdateDataWindow()
@@ -108,9 +111,7 @@ public class UIcenter
 
 	public void ClearUpdatingWindow()
 	{
-		if (updateWindow != null)
-			Object.Destroy(updateWindow);
-		updateWindow = null;
+		Close(ref updateWindow);
 	}
 
 	public void BuildRateWindow()
@@ -121,9 +122,7 @@ public class UIcenter
 
 	public void ClearRateWindow()
 	{
-		if (rateWindow != null)
-			Object.Destroy(rateWindow);
-		rateWindow = null;
+		Close(ref rateWindow);
 	}
 
 	// Opened through MainWindow so that its close button, MainWindow.Clear, closes it.
