@@ -55,8 +55,11 @@ public static class Program
 		switch (c[0])
 		{
 			case "tap":
+				// `tap ui`: the release is over a UI widget for that frame, as NGUI tells.
+				UICamera.isOverUI = c.Length > 1 && c[1] == "ui";
 				EngineHost.MouseUp(0);
 				EngineHost.Frame();
+				UICamera.isOverUI = false;
 				break;
 			case "rtap":
 				EngineHost.MouseUp(1);
@@ -113,9 +116,11 @@ public static class Program
 		EngineHost.Frame();
 	}
 
-	static GameObject Named(string name)
+	// A live object by name or path, an active one first; a hidden one only when asked for.
+	static GameObject Named(string name, bool hidden = false)
 	{
-		return EngineHost.LiveObjects().Where(g => g.activeInHierarchy).FirstOrDefault(g => g.name == name || Path(g).EndsWith("/" + name));
+		return EngineHost.LiveObjects().Where(g => hidden || g.activeInHierarchy).OrderBy(g => g.activeInHierarchy ? 0 : 1)
+			.FirstOrDefault(g => g.name == name || Path(g).EndsWith("/" + name));
 	}
 
 	// A button or an animation event: the touched object is set, then the component's public method runs.
@@ -130,7 +135,17 @@ public static class Program
 			return;
 		}
 		if (obj != null)
-			UICamera.currentTouch.current = Named(obj) ?? new GameObject(obj);
+		{
+			// NGUI sends no click to a hidden object or a disabled button.
+			GameObject touched = Named(obj, true);
+			UIButton button = touched != null ? touched.GetComponent<UIButton>() : null;
+			if (touched != null && (!touched.activeInHierarchy || (button != null && !button.isEnabled)))
+			{
+				Console.WriteLine("no click: " + obj + (touched.activeInHierarchy ? " is disabled" : " is hidden"));
+				return;
+			}
+			UICamera.currentTouch.current = touched ?? new GameObject(obj);
+		}
 		MethodInfo m = mb.GetType().GetMethod(tm[1]);
 		if (m == null)
 			Console.WriteLine("no method " + target);
@@ -189,6 +204,9 @@ public static class Program
 				Console.WriteLine("button " + Path(g));
 			if (sprite != null && sprite.spriteName != null)
 				Console.WriteLine("sprite " + Path(g) + " = " + sprite.spriteName);
+			Renderer r = g.renderer;
+			if (r != null && (g.transform.parent == null || g.transform.parent.name != "CoinRoot"))
+				Console.WriteLine("renderer " + Path(g) + " = " + r.material.name + " " + string.Join(",", new[] { r.material.color.r, r.material.color.g, r.material.color.b }.Select(f => f.ToString("0.##"))));
 		}
 		if (DiscMono.instance)
 			Console.WriteLine("disc: speed " + Config.float_DiscRotateSpeed.ToString("0.0") + " angle " + DiscMono.instance.transform.eulerAngles.y.ToString("0.0"));

@@ -94,29 +94,18 @@ namespace ChartboostSDK
 		public override string ToString() => name;
 	}
 
-	/// <summary>An ad is there to show once cached; showing it uses it up.</summary>
+	/// <summary>The network caches its ads by itself, so each is ready from the start and again after it is shown.</summary>
 	public static class Chartboost
 	{
-		static readonly HashSet<string> cached = new HashSet<string>();
-
 		public static void cacheInterstitial(CBLocation location) => Cache("interstitial", location);
-		public static bool hasInterstitial(CBLocation location) => cached.Contains("interstitial " + location);
+		public static bool hasInterstitial(CBLocation location) => true;
 		public static void showInterstitial(CBLocation location) => Show("interstitial", location);
 		public static void cacheMoreApps(CBLocation location) => Cache("more apps", location);
-		public static bool hasMoreApps(CBLocation location) => cached.Contains("more apps " + location);
+		public static bool hasMoreApps(CBLocation location) => true;
 		public static void showMoreApps(CBLocation location) => Show("more apps", location);
 
-		static void Cache(string kind, CBLocation location)
-		{
-			cached.Add(kind + " " + location);
-			Console.WriteLine("[ads] chartboost " + kind + " cached at " + location);
-		}
-
-		static void Show(string kind, CBLocation location)
-		{
-			bool had = cached.Remove(kind + " " + location);
-			Console.WriteLine("[ads] chartboost " + kind + (had ? " shown" : " not cached") + " at " + location);
-		}
+		static void Cache(string kind, CBLocation location) => Console.WriteLine("[ads] chartboost " + kind + " cached at " + location);
+		static void Show(string kind, CBLocation location) => Console.WriteLine("[ads] chartboost " + kind + " shown at " + location);
 	}
 }
 

@@ -13,7 +13,7 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public Material material = new Material();
+		public Material material = new Material { name = "default" };
 		public int sortingOrder;
 		public bool enabled = true;
 	}

@@ -199,7 +199,8 @@ namespace UnityEngine
 		internal static void Frame()
 		{
 			Time.frameCount++;
-			Time.time += Time.deltaTime;
+			// Taken from the frame count in double, so a float sum's rounding can't make a timer a frame late.
+			Time.time = (float)(Time.frameCount * (double)Time.deltaTime);
 			Input.BeginFrame();
 			foreach (MonoBehaviour mb in startQueue.ToList())
 			{

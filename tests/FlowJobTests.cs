@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -17,15 +16,6 @@ public class FlowJobTests
 		string data = NewData();
 		Run(data, Enter);
 		return data;
-	}
-
-	static void Sql(string data, string sql)
-	{
-		using (Process p = Process.Start("sqlite3", new[] { Path.Combine(data, "data.db"), sql }))
-		{
-			p.WaitForExit();
-			Assert.Equal(0, p.ExitCode);
-		}
 	}
 
 	static string Pref(string data, string key)
@@ -85,11 +75,19 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job16_BonusWindowBuys50CoinsForDiamondsAndWithTooFewPromptsTheShop()
+	public void Job16_BonusWindowBuysCoinsCoinTimeAndPrizesForDiamondsAndWithTooFewPromptsTheShop()
 	{
-		string data = NewData();
-		string o = Run(data, Cmds(Enter, "press MainWindow.BuildWindow BonusWindow", "press BonusWindow.OnClick_50Coin", "press BonusWindow.OnClick_Yes", "show"));
-		Assert.Contains("coins: 110 diamonds: 45", o);
+		string data = Installed();
+		Sql(data, "update profile set prize_unlock_to=1");
+		string[] prizes = { "press BonusWindow.OnClick_RandomPrize Btn_RandomPrize", "press BonusWindow.OnClick_Yes" };
+		string o = Run(data, Cmds(Enter, "press MainWindow.BuildWindow BonusWindow", "press BonusWindow.OnClick_50Coin", "press BonusWindow.OnClick_Yes",
+			"press BonusWindow.OnClick_BornTime5 Btn_BornTime5", "press BonusWindow.OnClick_Yes", "show", prizes, prizes, prizes, "press BonusWindow.Clear", "wait 2",
+			Enumerable.Repeat("trigger GetBox Dice", 9).ToArray(), "press MainWindow.BuildWindow PrizeWindow", "show"));
+		Assert.Contains("coins: 110 diamonds: 37 max coins: 100 coin time: 15", o);
+		// Nine bought dice, each counted in the slot of its own kind: not all in the first, as the prefab's kind would put them.
+		int[] dice = Enumerable.Range(0, 5).Select(i => int.Parse(Last(o, "Shelf0/Slot" + i + "/Label = (.*)"))).ToArray();
+		Assert.Equal(9, dice.Sum());
+		Assert.NotEqual(9, dice[0]);
 
 		File.WriteAllText(Path.Combine(data, "store.txt"), Regex.Replace(File.ReadAllText(Path.Combine(data, "store.txt")), "(?m)^diamond_currency=.*$", "diamond_currency=2"));
 		o = Run(data, Cmds(Enter, "press MainWindow.BuildWindow BonusWindow", "press BonusWindow.OnClick_50Coin", "press BonusWindow.OnClick_Yes", "show",
@@ -105,28 +103,33 @@ public class FlowJobTests
 		string data = Installed();
 		Sql(data, "insert into prize values(0,2),(1,1),(2,1),(3,1),(4,1)");
 		string o = Run(data, Cmds(Enter, "press MainWindow.BuildWindow PrizeWindow", "show", "press PrizeWindow.SeletePrize Shelf0/Slot0",
-			"press PrizeWindow.Sell", "show", "press PrizeWindow.Exchange Shelf0/Exchange/BTN_Exchange", "show"));
+			"press PrizeWindow.Sell Shelf0/Sell/BTN_Buy", "show", "press PrizeWindow.Exchange Shelf0/Exchange/BTN_Exchange", "show",
+			"press PrizeWindow.SeletePrize Shelf1/Slot0", "press PrizeWindow.Sell Shelf1/Sell/BTN_Buy", "show"));
 		Assert.Contains("label UI Root/PrizeWindow/ShelvesTable/Shelf0/Slot0/Label = 2", o);
-		// Sold for 8 coins, then the row of five traded for 100.
-		Assert.Equal(new[] { 60, 68, 168 }, Coins(o));
+		// Sold for 8 coins, then the row of five traded for 100; an empty slot's disabled buy button sells nothing.
+		Assert.Equal(new[] { 60, 68, 168, 168 }, Coins(o));
+		Assert.Equal("0", Last(o, "Shelf1/Slot0/Label = (.*)"));
 		Assert.Equal("0", Last(o, "Shelf0/Slot0/Label = (.*)"));
 		Assert.Equal("0", Last(o, "Shelf0/Slot4/Label = (.*)"));
 	}
 
 	[Fact]
-	public void Job18_ItemsWindowOpensAndClosesThe3DViewAndTurnsTheMaps()
+	public void Job18_ItemsWindowShowsCollectedItemsOpensAndClosesThe3DViewAndTurnsTheMaps()
 	{
-		string o = Run(NewData(), Cmds(Enter, "press MainWindow.BuildWindow ItemsWindow", "show", "press ItemsWindow.Show3D Collection_2", "show",
+		string data = Installed();
+		Sql(data, "insert into collection values(3,1)");
+		string o = Run(data, Cmds(Enter, "press MainWindow.BuildWindow ItemsWindow", "show", "press ItemsWindow.Show3D Collection_2", "show",
 			"press ItemsWindow.Show3D Collection_2", "press ItemsWindow.OnClickNext", "show"));
 		string[] shows = o.Split("> show\n").Skip(1).ToArray();
 		Assert.Contains("sprite UI Root/ItemsWindow/Btn_Next = coin-pusher_levels_right-1", shows[0]);
+		Assert.Equal(new[] { "Collection_3" }, Regex.Matches(shows[0], @"(Collection_\d+)/Particle").Select(m => m.Groups[1].Value));
 		Assert.DoesNotContain("ItemsWindow/Btn_Next", shows[1]);
 		Assert.Contains("sprite UI Root/ItemsWindow/Btn_Last = coin-pusher_levels_left-2", shows[2]);
 		Assert.DoesNotContain("ItemsWindow/Btn_Next", shows[2]);
 	}
 
 	[Fact]
-	public void Job19_GradeWindowShowsTheTotalXp()
+	public void Job19_GradeWindowLightsTheReachedCrownsAndShowsTheTotalXp()
 	{
 		string data = Installed();
 		Sql(data, "update profile set total_xp_count=300000");
@@ -136,6 +139,8 @@ public class FlowJobTests
 		// 300000 XP is in the third band: 50000 of its 450000.
 		Assert.Contains("slider UI Root/GradeWindow/ScrollView/Btn3/Slider = 0.11", o);
 		Assert.DoesNotContain("Btn2/Slider", o);
+		Assert.Contains("renderer UI Root/GradeWindow/ScrollView/Btn2 = default 1,1,1", o);
+		Assert.Contains("renderer UI Root/GradeWindow/ScrollView/Btn3 = default 0,0,0", o);
 	}
 
 	[Fact]
@@ -245,11 +250,16 @@ public class FlowJobTests
 	[Fact]
 	public void Job27_OnlineParametersShowInterstitialsAtStartAndAfterALevelUpWithTheBannerFromLevel2()
 	{
-		string data = NewData();
-		Directory.CreateDirectory(data);
-		File.WriteAllText(Path.Combine(data, "online_params.txt"), "param_start=0\nparam_middle=0\nparam_probability=100\n");
-		string o = Run(data, Enter);
-		Assert.Contains("[ads] interstitial placeholder-interstitial-id shown", o.Substring(0, o.IndexOf("\n> ")));
+		string data = null, o;
+		// 0 is AdMob's interstitial, 1 Chartboost's, 2 Chartboost's more-apps page.
+		foreach (string start in new[] { "1 [ads] chartboost interstitial shown", "2 [ads] chartboost more apps shown", "0 [ads] interstitial placeholder-interstitial-id shown" })
+		{
+			data = NewData();
+			Directory.CreateDirectory(data);
+			File.WriteAllText(Path.Combine(data, "online_params.txt"), "param_start=" + start[0] + "\nparam_middle=0\nparam_probability=100\n");
+			o = Run(data, Enter);
+			Assert.Contains(start.Substring(2), o.Substring(0, o.IndexOf("\n> ")));
+		}
 
 		Sql(data, "update mapinfo set level=1, xp=60 where scene=0");
 		o = Run(data, Cmds(Enter, "press MainWindow.BuildWindow BonusWindow", "press BonusWindow.Clear", Catch(1), "wait 3",

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Soomla.Store;
 using UnityEngine;
 using Xunit;
@@ -65,6 +66,18 @@ public class PurchaseTests
 			Buy(true, P1818Config.IAP_REMOVE_ADS);
 			Assert.Equal(owned + 1, bridge.getBalance(removeAds));
 			Assert.False(P1818Config.showAds);
+
+			// Started again, the install that owns it shows no start interstitial, and closing a window past level 1 keeps the banner hidden.
+			string data = Start.NewData();
+			Directory.CreateDirectory(data);
+			File.Copy(Path.Combine(game.Dir, "store.txt"), Path.Combine(data, "store.txt"));
+			File.WriteAllText(Path.Combine(data, "online_params.txt"), "param_start=0\n");
+			string o = Start.Run(data, "press GM_Level.OnClickLevel");
+			Start.Sql(data, "update mapinfo set level=2 where scene=0");
+			o += Start.Run(data, "press GM_Level.OnClickLevel", "wait 1", "press MainWindow.BuildWindow BonusWindow", "press BonusWindow.Clear");
+			Assert.DoesNotContain("[ads] interstitial placeholder-interstitial-id shown", o);
+			Assert.DoesNotContain("[ads] banner placeholder-banner-id shown", o);
+			Assert.Contains("[ads] banner placeholder-banner-id hidden", o.Substring(o.LastIndexOf("> press BonusWindow.Clear")));
 		}
 		finally
 		{

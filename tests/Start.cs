@@ -33,6 +33,16 @@ static class Start
 		}
 	}
 
+	// Runs SQL on the install's data.db.
+	public static void Sql(string data, string sql)
+	{
+		using (Process p = Process.Start("sqlite3", new[] { Path.Combine(data, "data.db"), sql }))
+		{
+			p.WaitForExit();
+			Xunit.Assert.Equal(0, p.ExitCode);
+		}
+	}
+
 	// The first group of the last match of a pattern, e.g. Last(output, @"coins: (\d+)").
 	public static string Last(string output, string pattern)
 	{

@@ -93,21 +93,25 @@ public class StartJobTests
 	}
 
 	[Fact]
-	public void Job07_ATapDropsOneCoinAndASecondWithinHalfASecondDoesNothing()
+	public void Job07_ATapDropsOneCoinButNoneWithinHalfASecondOrOverTheUi()
 	{
-		string o = Run(NewData(), Enter, "wait 1", "tap", "tap", "wait 0.2", "tap", "show");
-		Assert.Equal(59, LastInt(o, Coins));
-		Assert.Equal("Coin_1@(0.00, 2.00, 1.00)", Last(o, "board: (.*)"));
+		string o = Run(NewData(), Enter, "wait 1", "tap", "tap", "wait 0.2", "tap", "wait 0.5", "tap ui", "show", "wait 430", "tap", "wait 0.5", "tap", "show");
+		string[] shows = o.Split("> show");
+		// No coin within half a second, nor from a tap over the UI.
+		Assert.Equal(59, LastInt(shows[1], Coins));
+		Assert.Equal("Coin_1@(0.00, 2.00, 1.00)", Last(shows[1], "board: (.*)"));
+		// Late in a long session a tap 0.52 s after a drop still drops a coin.
+		Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(Last(o, "board: (.*)"), "Coin_1@").Count);
 	}
 
 	[Fact]
 	public void Job08_CoinsRefillOneAtATimeUntilTheCapThenTheTimerHides()
 	{
-		string o = Run(NewData(), Enter, "wait 1", "show", "wait 10", "show",
-			"press MainWindow.BuildWindow BonusWindow", "press BonusWindow.OnClick_50Coin", "press BonusWindow.OnClick_Yes", "press BonusWindow.Clear", "wait 12", "show");
+		string o = Run(NewData(), Enter, "wait 1", "show", "wait 20", "show",
+			"press MainWindow.BuildWindow BonusWindow", "press BonusWindow.OnClick_50Coin", "press BonusWindow.OnClick_Yes", "press BonusWindow.Clear", "wait 22", "show");
 		string[] shows = o.Split("> show");
 		Assert.Equal(60, LastInt(shows[1], Coins));
-		Assert.Equal(9, LastInt(shows[1], @"CoinTimer = (\d+)"));
+		Assert.Equal(19, LastInt(shows[1], @"CoinTimer = (\d+)"));
 		Assert.Equal(61, LastInt(shows[2], Coins));
 		Assert.Equal(111, LastInt(shows[3], Coins));
 		Assert.DoesNotContain("CoinTimer", shows[3]);

@@ -186,6 +186,9 @@ public class BonusWindow : MonoBehaviour {
 			GameObject prizesObject = (GameObject)Instantiate(prizesPrb);
 			prizesObject.renderer.material.mainTexture = ResourcesCenter.getInstance().GetPrizeTexure(tempId, tempRatio);
 			prizesObject.name = prizesPrb.name;
+			CoinPusherObject tcomp = (CoinPusherObject)prizesObject.GetComponent("CoinPusherObject");
+			tcomp.number = tempId;
+			tcomp.type = tempRatio;
 			ObjectPool.instance.addRewardObjectsToQueue(prizesObject);
 		}
 		sureWindow.SetActive(false);

@@ -123,6 +123,7 @@ public class NativeBridge : P1818Bridge
 
         Soomla.Store.SoomlaStore.Initialize(new CoinPusherCurrency());
         Soomla.Store.StoreEvents.OnItemPurchased += onItemPurchased;
+        refreshAdsStatus();
     }
 
     private void updateOnlineParam()
