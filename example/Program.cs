@@ -212,7 +212,7 @@ public static class Program
 			Console.WriteLine("disc: speed " + Config.float_DiscRotateSpeed.ToString("0.0") + " angle " + DiscMono.instance.transform.eulerAngles.y.ToString("0.0"));
 		RouletteBall ball = GameObject.Find("RouletteBall") != null ? GameObject.Find("RouletteBall").GetComponent<RouletteBall>() : null;
 		if (ball != null)
-			Console.WriteLine("roulette: ball " + (ball.renderer.enabled ? "shown" : "hidden") + " speed " + ball.rotateSpeed);
+			Console.WriteLine("roulette: ball " + (ball.renderer.enabled ? "shown" : "hidden") + " speed " + ball.rotateSpeed + " disc torque " + GameObject.Find("RouletteDisc").rigidbody.torque.y);
 		GameObject coins = GameObject.Find("CoinPush/CoinRoot");
 		if (coins != null)
 			Console.WriteLine("board: " + string.Join(", ", coins.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name + "@" + t.position)));

@@ -89,9 +89,10 @@ namespace GooglePlayGames
 		class Metadata : ISavedGameMetadata
 		{
 			public string Filename { get; set; }
+			public TimeSpan TotalTimePlayed { get; set; }
 		}
 
-		/// <summary>Each saved game is the file &lt;cloud&gt;/&lt;filename&gt;; every call answers at once.</summary>
+		/// <summary>Each saved game is the file &lt;cloud&gt;/&lt;filename&gt;, its played time in &lt;filename&gt;.playedtime; every call answers at once.</summary>
 		class SavedGameClient : ISavedGameClient
 		{
 			readonly PlayGamesPlatform platform;
@@ -108,7 +109,9 @@ namespace GooglePlayGames
 				ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
 			{
 				SavedGameRequestStatus status = Status("open", filename);
-				callback(status, status == SavedGameRequestStatus.Success ? new Metadata { Filename = filename } : null);
+				string played = Path.Combine(CloudPath(), filename + ".playedtime");
+				callback(status, status != SavedGameRequestStatus.Success ? null : new Metadata { Filename = filename,
+					TotalTimePlayed = File.Exists(played) ? TimeSpan.FromTicks(long.Parse(File.ReadAllText(played))) : TimeSpan.Zero });
 			}
 
 			public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData,
@@ -119,6 +122,8 @@ namespace GooglePlayGames
 				{
 					Directory.CreateDirectory(CloudPath());
 					File.WriteAllBytes(Path.Combine(CloudPath(), metadata.Filename), updatedBinaryData ?? new byte[0]);
+					if (updateForMetadata?.PlayedTime != null)
+						File.WriteAllText(Path.Combine(CloudPath(), metadata.Filename + ".playedtime"), updateForMetadata.PlayedTime.Value.Ticks.ToString());
 				}
 				callback(status, metadata);
 			}
@@ -179,6 +184,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 	public interface ISavedGameMetadata
 	{
 		string Filename { get; }
+		TimeSpan TotalTimePlayed { get; }
 	}
 
 	public interface ISavedGameClient

@@ -78,7 +78,7 @@ public class FlowJobTests
 	public void Job16_BonusWindowBuysCoinsCoinTimeAndPrizesForDiamondsAndWithTooFewPromptsTheShop()
 	{
 		string data = Installed();
-		Sql(data, "update profile set prize_unlock_to=1");
+		Sql(data, "update profile set prize_unlock_to=0");
 		string[] prizes = { "press BonusWindow.OnClick_RandomPrize Btn_RandomPrize", "press BonusWindow.OnClick_Yes" };
 		string o = Run(data, Cmds(Enter, "press MainWindow.BuildWindow BonusWindow", "press BonusWindow.OnClick_50Coin", "press BonusWindow.OnClick_Yes",
 			"press BonusWindow.OnClick_BornTime5 Btn_BornTime5", "press BonusWindow.OnClick_Yes", "show", prizes, prizes, prizes, "press BonusWindow.Clear", "wait 2",
@@ -136,8 +136,8 @@ public class FlowJobTests
 		string o = Run(data, Cmds(Enter, "press MainWindow.BuildWindow GradeWindow", "show"));
 		Assert.Contains("windows: MainWindow, GradeWindow", o);
 		Assert.Contains("label UI Root/GradeWindow/IslandLabel = 300000", o);
-		// 300000 XP is in the third band: 50000 of its 450000.
-		Assert.Contains("slider UI Root/GradeWindow/ScrollView/Btn3/Slider = 0.11", o);
+		// 300000 XP is in the third band: 50000 of its 200000.
+		Assert.Contains("slider UI Root/GradeWindow/ScrollView/Btn3/Slider = 0.25", o);
 		Assert.DoesNotContain("Btn2/Slider", o);
 		Assert.Contains("renderer UI Root/GradeWindow/ScrollView/Btn2 = default 1,1,1", o);
 		Assert.Contains("renderer UI Root/GradeWindow/ScrollView/Btn3 = default 0,0,0", o);
@@ -245,6 +245,8 @@ public class FlowJobTests
 		Assert.StartsWith("ball shown", balls[1]);
 		Assert.Contains("speed 1000", balls[1]);
 		Assert.Contains("speed 0", balls[2]);
+		// The disc is pushed 90 to 94 times, 0.1 s apart, by -50000 each.
+		Assert.InRange(float.Parse(Regex.Match(balls[2], @"disc torque (\S+)").Groups[1].Value), -94 * 50000, -90 * 50000);
 	}
 
 	[Fact]

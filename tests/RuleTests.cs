@@ -141,6 +141,13 @@ public class RuleTests
 		Assert.True(dc.saveCollection(new CoinPusherObjectData(2, 5, 0, 1)));
 		Assert.True(dc.isSceneUnlock(1));
 		Assert.True(Install(false).isSceneUnlock(1));
+
+		// The last scene's set has no next scene to unlock.
+		dc.initScene(1);
+		for (int n = 7; n <= 10; n++)
+			Assert.False(dc.saveCollection(new CoinPusherObjectData(2, n, 0, 1)));
+		Assert.False(dc.saveCollection(new CoinPusherObjectData(2, 11, 0, 1)));
+		Assert.Equal(6, dc.getCurrentCollectionAmount(1));
 	}
 
 	[Fact]
@@ -150,6 +157,7 @@ public class RuleTests
 		a.initScene(0);
 		a.increaseXpCount(40);
 		a.savePrize(new CoinPusherObjectData(1, 0, 3, 2));
+		a.unlockScene(1);
 		string json = a.getJsonStringFromGameData();        // 60 coins, 50 diamonds
 
 		DataCenter b = Install();
@@ -162,6 +170,11 @@ public class RuleTests
 		Assert.Equal(2, b.loadPrizes()[3]);
 		b.initScene(0);
 		Assert.Equal((1, 10, 60), Progress(b));
+		// The restored progress and unlocks are stored: a restart has them.
+		DataCenter again = Install(false);
+		again.initScene(0);
+		Assert.Equal((1, 10, 60), Progress(again));
+		Assert.True(again.isSceneUnlock(1));
 	}
 
 	// ---------------- DbAccess ----------------
@@ -257,6 +270,32 @@ public class RuleTests
 		Program.Command("wait 3");
 		Assert.Equal(max, dc.getCoinCount());
 		Assert.False(MainWindow.instance.coinBorner.gameObject.activeSelf);
+	}
+
+	// ---------------- RouletteBall (the booted game) ----------------
+
+	[Fact]
+	public void RouletteBall_MirrorPositionsAreDifferentPocketsAndTheReferenceDirectionIsPocketZero()
+	{
+		game.Use();
+		RouletteBall ball = RouletteBall.instance;
+		MethodInfo angle = typeof(RouletteBall).GetMethod("angleBetweenCoords", BindingFlags.Instance | BindingFlags.NonPublic);
+		Func<float, float, float> from = (x, y) => (float)angle.Invoke(ball, new object[] { 0f, 0f, 0f, -1f, x, y });
+		Assert.Equal(Math.PI / 2, from(1, 0), 4);
+		Assert.Equal(3 * Math.PI / 2, from(-1, 0), 4);
+
+		// At the reference direction the angle is a whole turn: pocket 0, and the physics step goes on to spin the ball.
+		Vector3 was = ball.transform.position;
+		try
+		{
+			ball.transform.position = new Vector3(0, 0, -0.05f);
+			Program.Command("wait 0.02");
+			Assert.NotEqual(-0.05f, ball.transform.position.z);
+		}
+		finally
+		{
+			ball.transform.position = was;
+		}
 	}
 
 	// ---------------- NativeBridge ----------------

@@ -177,7 +177,8 @@ public class StartJobTests
 	[Fact]
 	public void Job13_LevelUpStopsTheMachineOpensChestsThenPaysAndRunsAgain()
 	{
-		string o = Run(NewData(), Cmds("press LevelWindow.OnClickSignIn", Enter, "wait 1", Catch(31), "wait 4", "show",
+		string data = NewData();
+		string o = Run(data, Cmds("press LevelWindow.OnClickSignIn", Enter, "wait 1", Catch(31), "wait 4", "show",
 			"press LevelUpAniEvent.ShowPlay", "press LeverUpWindow.Show", "press ComboEvent.StartFlyCoin", "collide UnderBoard *", "wait 2", "show", "wait 10", "show"));
 		string[] shows = o.Split("> show");
 		Assert.Contains("LeverUpWindow", Last(shows[1], "windows: (.*)"));
@@ -186,6 +187,9 @@ public class StartJobTests
 		Assert.Contains("Chest(Clone)/Label = *20", shows[1]);
 		Assert.Contains("[games] report score 31", o);
 		Assert.Contains("[games] saved game write userprofile", o);
+		// The saved game's played time is the time played until the level-up, about 17 s.
+		long played = long.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(data), "cloud", "userprofile.playedtime")));
+		Assert.InRange(System.TimeSpan.FromTicks(played).TotalSeconds, 15, 25);
 		Assert.Equal("1/60", Last(shows[1], @"xp: (\d+/\d+)"));
 		Assert.DoesNotContain("LeverUpWindow", Last(shows[2], "windows: (.*)"));
 		Assert.InRange(LastInt(shows[2], Coins) - LastInt(shows[1], Coins), 20, 21);

@@ -178,8 +178,8 @@ public class BonusWindow : MonoBehaviour {
 	public void CallBack_RandomPrize(){
 		int unlock = DataCenter.getInstance().getPrizeUnlockTo();
 		for(int i=0;i<3;i++){
-			// Random.Range with ints excludes the top, so ids run 0 to unlock-1 and ratios 0 to 4.
-			int tempId = Random.Range(0,unlock);
+			// Random.Range with ints excludes the top, so ids run 0 to unlock and ratios 0 to 4.
+			int tempId = Random.Range(0,unlock+1);
 			int tempRatio = Random.Range(0,5);
 			CoinPusherObjectData tempData = new CoinPusherObjectData(1, tempId, tempRatio, 1);
 			GameObject prizesPrb = ObjectPool.instance.getObjectPrefab(tempData);

@@ -88,8 +88,7 @@ public class ChestEvent : MonoBehaviour {
 	}
 	private void PlayAni_Scale(){			//震动动画
 		frameNum_now++;
-		// Fifty ticks split into five bands of ten by frameNum_now / 10; band 5 is reached only at
-		// tick 50 and changes nothing.
+		// Fifty ticks, 1 to 50, split into five bands of ten by (frameNum_now - 1) / 10.
 		if(frameNum_now == frameNum_max * 10+1){
 			frameNum_now = 0;
 			CancelInvoke("PlayAni_Scale");
@@ -98,7 +97,7 @@ public class ChestEvent : MonoBehaviour {
 		}
 		// Per tick the step is 0.05, 0.07 or 0.02, so the bands sum to +0.5 -0.7 +0.7 -0.7 +0.2 =
 		// 0 and the chest ends at its grown size.
-		switch(frameNum_now / 10){
+		switch((frameNum_now - 1) / 10){
 			
 			case 0:	scale.x += 0.5f / (frameNum_max * 2); scale.y += 0.5f / (frameNum_max * 2); scale.z += 0.5f / (frameNum_max * 2);
 				break;

@@ -349,8 +349,8 @@ public class CoinPush : MonoBehaviour
     private void AddGenerateCoin(int amount)
     {
         // Adding to a running generator only grows the queue, so repeated bonuses never stack
-        // timers.
-        if (!isGeneratorStarted) {
+        // timers; while the machine is stopped the queue waits for startMachine.
+        if (!isGeneratorStarted && isMachieStarted) {
             isGeneratorStarted = true;
             InvokeRepeating("GenerateCoin", 0.2f, 0.2f);
         }

@@ -152,6 +152,9 @@ public class ComboEvent : MonoBehaviour {
 	
 	//点击按钮获得所有金币
 	public void StartFlyCoin(){
+		// A particle still shown from an earlier call goes first, and its removal is not left pending.
+		Destroy(partical);
+		CancelInvoke("DeletePartical");
 		partical = (GameObject)Instantiate(comboParticalPrb, bornPos.position, comboParticalPrb.transform.rotation);
 		partical.transform.parent = bornPos;
 		/*外部调用生成金币一次后置位externalCallNumber=0，

@@ -256,9 +256,8 @@ public class DataCenter
 		if(prizeRateArray.Count <= 0)
 			return null;
 		
-		// The upper bound is exclusive, so the last entry of the list is never chosen; a
-		// single-entry list always gives index 0.
-		int index = UnityEngine.Random.Range(0, prizeRateArray.Count - 1);
+		// The upper bound is exclusive, so every entry of the list can be chosen.
+		int index = UnityEngine.Random.Range(0, prizeRateArray.Count);
 		
 		CoinPusherObjectData cpo = new CoinPusherObjectData(1,
 																Convert.ToInt32(prizeRateArray[index]) / Config.int_OnePrizeTypeCount,
@@ -272,7 +271,7 @@ public class DataCenter
 		if (bonusItemRateArray.Count <= 0)
 			return null;
 		
-		int index = UnityEngine.Random.Range(0, bonusItemRateArray.Count - 1);
+		int index = UnityEngine.Random.Range(0, bonusItemRateArray.Count);
 		
 		CoinPusherObjectData cpo = new CoinPusherObjectData(3,
 																Convert.ToInt32(bonusItemRateArray[index]),
@@ -614,9 +613,8 @@ public class DataCenter
 		int ca = getMaxCollectionAmount(mapData.currentSceneNumber);
 		int cc = getCurrentCollectionAmount(mapData.currentSceneNumber);
 		
-		// Collecting every item of the current scene unlocks the next one; the index must exist in
-		// sceneInfoArray.
-		if(cc >= ca)
+		// Collecting every item of the current scene unlocks the next one, if there is one.
+		if(cc >= ca && mapData.currentSceneNumber+1 < mapData.sceneInfoArray.Count)
 		{
 			mapData.unlockScene(mapData.currentSceneNumber+1, ref dbAccess);
 			
@@ -738,7 +736,7 @@ public class DataCenter
 		
 		savePrize(prizesDict);
 		saveCollection(collectionsDict);
-		mapData.setSceneInfo(sceneInfoList);
+		mapData.setSceneInfo(sceneInfoList, ref dbAccess);
 		saveUserData();
 	}
 	
@@ -1123,7 +1121,7 @@ public class DataCenter
 			return arrayList;
 		}
 		
-		public void setSceneInfo(List<object> list)
+		public void setSceneInfo(List<object> list, ref DbAccess dba)
 		{
 			sceneInfoArray = new ArrayList();
 			
@@ -1139,6 +1137,13 @@ public class DataCenter
 				// Step is not part of the export and is rebuilt from the list position, so entries
 				// are expected in scene order.
 				sceneInfoArray.Add (new SceneInfo(scene, level, xp, (i+1) * Config.int_XpStep,unlock,maxcollection));
+				// Stored at once, and the current scene's figures follow, so saveSceneInfo keeps them.
+				using (dba.UpdateInto ("mapinfo", new string[]{"level", "xp", "unlock"}, new string[]{level + String.Empty, xp + String.Empty, unlock + String.Empty}, " scene =" + scene)){}
+				if(scene == currentSceneNumber)
+				{
+					currentLevelNumber = level;
+					currentLevelUserXp = xp;
+				}
 			}
 		}
 		

@@ -37,6 +37,8 @@ public class DiscMono : MonoBehaviour {
 		if(value == 0 || value == 90 || value == 270){
 			isRotateNormal = false;
 			CancelInvoke("calculateEulerAngles");
+			// A pending speed change's normalRotate would end the pause early.
+			CancelInvoke("normalRotate");
 			Invoke("normalRotate", (float)Config.DiscWaitTime);
 		}
 	}

@@ -160,9 +160,9 @@ public class GradeWindow : MonoBehaviour
 		float islandXp = xp;
 		int index =0;
 		Vector3 scrollVector =new Vector3(scrollView.transform.position.x ,0, 0);
-		// Picks the current band, where XP is counted from the previous threshold. Example: 300000
-		// XP gives index 2 and a slider value of 50000/450000, about 0.11. Above 1000000 the
-		// slider shows full on crown 3.
+		// Picks the current band, where XP is counted from the previous threshold over the band's
+		// width. Example: 300000 XP gives index 2 and a slider value of 50000/200000, 0.25. Above
+		// 1000000 the slider shows full on crown 3.
 		if(xp <= unlockCrownArray[0]&&xp >= 0)
 		{
 			index = 0;
@@ -171,18 +171,18 @@ public class GradeWindow : MonoBehaviour
 		}else if(xp <= unlockCrownArray[1]&& xp > unlockCrownArray[0])
 		{
 			index = 1;
-			maxXP = unlockCrownArray[1];
+			maxXP = unlockCrownArray[1] - unlockCrownArray[0];
 			xp =xp - unlockCrownArray[0];
 		}else if(xp <= unlockCrownArray[2]&& xp > unlockCrownArray[1])
 		{
 			index = 2;
-			maxXP = unlockCrownArray[2];
+			maxXP = unlockCrownArray[2] - unlockCrownArray[1];
 			xp =xp - unlockCrownArray[1];
 			scrollVector.y = -1000;
 		}else if(xp <= unlockCrownArray[3]&& xp > unlockCrownArray[2])
 		{
 			index = 3;
-			maxXP = unlockCrownArray[3];
+			maxXP = unlockCrownArray[3] - unlockCrownArray[2];
 			xp =xp - unlockCrownArray[2];
 			scrollVector.y = -2700;
 		}else if(xp > unlockCrownArray[3])

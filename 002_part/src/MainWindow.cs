@@ -99,6 +99,7 @@ public class MainWindow : MonoBehaviour
         progressBarLabel.text = DataCenter.getInstance().getCurrentUserXp() + "/" + DataCenter.getInstance().getCurrentPassXp();
 
 
+        listStartY = listCurrentY = recordList.transform.position.y;
         Btn_Record.SetActive(false);
         // The record button stays hidden from the start, and five seconds later
         // CheckSupportRecording hides the list and the button again.
@@ -220,8 +221,8 @@ public class MainWindow : MonoBehaviour
             else
             {
                 listTargetY = listStartY;
-                Btn_Share.SetActive(true);
-                Btn_PlayBack.SetActive(true);
+                Btn_Share.SetActive(false);
+                Btn_PlayBack.SetActive(false);
             }
         }
         //Not recording but have last recording

@@ -467,9 +467,9 @@ public class NativeBridge : P1818Bridge
     }
 
     /// <summary>
-    /// 1000 ticks is 0.1 ms.
+    /// The game time (Time.time) up to which this run's play has been added to the saved game.
     /// </summary>
-    System.TimeSpan totalPlayTime = new System.TimeSpan(1000);
+    float savedPlayTime = 0;
 
     protected void OnSavedGameOpened_Save(SavedGameRequestStatus status, ISavedGameMetadata game)
     {
@@ -478,8 +478,9 @@ public class NativeBridge : P1818Bridge
             ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 
             SavedGameMetadataUpdate.Builder builder=new SavedGameMetadataUpdate.Builder();
-                    builder= builder.WithUpdatedPlayedTime(totalPlayTime)
+                    builder= builder.WithUpdatedPlayedTime(game.TotalTimePlayed + System.TimeSpan.FromSeconds(Time.time - savedPlayTime))
                     .WithUpdatedDescription("Saved game at " + DateTime.Now);
+            savedPlayTime = Time.time;
 
             SavedGameMetadataUpdate updatedMetadata =builder.Build();
 

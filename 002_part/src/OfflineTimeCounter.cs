@@ -70,7 +70,7 @@ public class OfflineTimeCounter {
 	{        if (PlayerPrefs.HasKey(timerName))
         {
             string lastTime = PlayerPrefs.GetString(timerName);
-            lastCoinTimePoint = Convert.ToInt32(lastTime);
+            lastCoinTimePoint = Convert.ToInt64(lastTime);
         }
         else
         {

@@ -120,9 +120,8 @@ public class PieMenu : MonoBehaviour
         // The wheel turns +60°·sorter to cancel the -60°·i placement, so the selected button ends
         // up at the top.
         this.transform.Rotate(new Vector3(0.0f, 0.0f, sorter * angerOfBtn));
-        // Only the first effectiveBtnNum buttons are reset here, and the coming-soon button keeps
-        // its rotation.
-        for (int i = 0; i < effectiveBtnNum; i++)
+        // The buttons and the coming-soon button after them are turned back upright.
+        for (int i = 0; i < effectiveBtnNum + 1; i++)
         {
             btns[i].transform.eulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
 			if(locks[i] != null)
@@ -463,7 +462,7 @@ public class PieMenu : MonoBehaviour
         // Alpha goes up 0.25 per tick, so the invoke only stops after 255 is passed, about 1020
         // ticks.
         float number = piace.color.a + 0.25f;
-        piace.color = new Color(199, 172, 102, number);
+        piace.color = new Color(199 / 255f, 172 / 255f, 102 / 255f, number);
 
         if (number > 255)
         {

@@ -31,8 +31,10 @@ public class RouletteBall : MonoBehaviour {
 		// Angle of the ball from a fixed reference direction, converted to degrees and offset by
 		// the disc's own turn.
 		float angle = 360 - (float)angleBetweenCoords(0,0,0,-0.0636446f,transform.position.x,transform.position.z)*180/(float)3.1415926 - disc.transform.eulerAngles.y;
-		// Each pocket spans 9.47 degrees, e.g. 100 degrees is pocket index 10.
-		Debug.Log ((int)Mathf.Abs (angle/9.47f) + "++++++++++" + numbers[(int)Mathf.Abs(angle/9.47f)]);
+		// Each pocket spans 360/38 degrees (about 9.47), e.g. 100 degrees is pocket index 10;
+		// angles below 0 or at 360 wrap round the wheel.
+		int pocket = (int)((angle % 360 + 360) / (360f / numbers.Length)) % numbers.Length;
+		Debug.Log (pocket + "++++++++++" + numbers[pocket]);
 		float distance = Vector3.Distance (transform.position, disc.transform.position);
 		// Three distance bands from the disc centre each have a floor height; a ball below it is
 		// raised back up so it does not sink through the wheel.
@@ -77,6 +79,7 @@ public class RouletteBall : MonoBehaviour {
 	}
 	
 	public void StartStillRotate(){
+		CancelInvoke("StopRotate");
 		rigidbody.useGravity = false;
 		rotateSpeed = 1000;
 		discState = 0 ;
@@ -108,7 +111,7 @@ public class RouletteBall : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Unsigned angle in radians between two vectors from (x0,y0), folded into 0..π.
+	/// Angle in radians from the first vector to the second, both from (x0,y0), in 0..2π.
 	/// </summary>
 	float angleBetweenCoords (float x0, float y0, float x1, float y1, float x2, float y2) {  
 		float angleBetweenCoords,dist_a,dist_b;  
@@ -138,10 +141,10 @@ public class RouletteBall : MonoBehaviour {
 		  
 		angleBetweenCoords = angle2 - angle1;
 		if (angleBetweenCoords < 0){ 
-			angleBetweenCoords = -angleBetweenCoords; 
+			angleBetweenCoords += 6.2831855f; 
 		}
-		if (angleBetweenCoords > 3.1415927f){ 
-			angleBetweenCoords = 6.2831855f - angleBetweenCoords; 
+		if (angleBetweenCoords >= 6.2831855f){ 
+			angleBetweenCoords -= 6.2831855f; 
 		}
 		  
 		return angleBetweenCoords;  

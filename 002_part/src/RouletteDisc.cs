@@ -27,11 +27,10 @@ public class RouletteDisc : MonoBehaviour {
 		rigidbody.AddTorque (0,-50000,0);
 		
 		addTorqueTime ++;
-		// This branch is empty, so the reset and cancel below always run after the first torque.
+		// Pushes 90 to 94 times, then the counter is reset and the pushes stop.
 		if(addTorqueTime >= Random.Range(90,95)){
-		}		
-		
-		addTorqueTime = 0;
-		CancelInvoke("AddTorque");
+			addTorqueTime = 0;
+			CancelInvoke("AddTorque");
+		}
 	}
 }
