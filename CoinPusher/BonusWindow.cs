@@ -150,7 +150,7 @@ public class BonusWindow : MonoBehaviour {
 	public void CallBack_Stop(){
 		// Built with the same arguments as Shake but a different id; both go to the reward queue
 		// to drop later.
-		CoinPusherObjectData tempData = new CoinPusherObjectData(3, 13, 0, 1);
+		CoinPusherObjectData tempData = new CoinPusherObjectData((int)ObjectCategory.BonusItem, (int)BonusItemNumber.Stop, 0, 1);
         GameObject prizesPrb = ObjectPool.instance.getObjectPrefab(tempData);
         //create a 3d model
         GameObject prizesObject = (GameObject)Instantiate(prizesPrb);
@@ -160,7 +160,7 @@ public class BonusWindow : MonoBehaviour {
 		sureWindow.SetActive(false);
 	}
 	public void CallBack_Shake(){
-		CoinPusherObjectData tempData = new CoinPusherObjectData(3, 4, 0, 1);
+		CoinPusherObjectData tempData = new CoinPusherObjectData((int)ObjectCategory.BonusItem, (int)BonusItemNumber.Shake, 0, 1);
         GameObject prizesPrb = ObjectPool.instance.getObjectPrefab(tempData);
         //create a 3d model
         GameObject prizesObject = (GameObject)Instantiate(prizesPrb);
@@ -181,7 +181,7 @@ public class BonusWindow : MonoBehaviour {
 			// Random.Range with ints excludes the top, so ids run 0 to unlock and ratios 0 to 4.
 			int tempId = Random.Range(0,unlock+1);
 			int tempRatio = Random.Range(0,5);
-			CoinPusherObjectData tempData = new CoinPusherObjectData(1, tempId, tempRatio, 1);
+			CoinPusherObjectData tempData = new CoinPusherObjectData((int)ObjectCategory.Prize, tempId, tempRatio, 1);
 			GameObject prizesPrb = ObjectPool.instance.getObjectPrefab(tempData);
 			GameObject prizesObject = (GameObject)Instantiate(prizesPrb);
 			prizesObject.renderer.material.mainTexture = ResourcesCenter.getInstance().GetPrizeTexure(tempId, tempRatio);

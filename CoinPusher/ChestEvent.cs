@@ -131,7 +131,7 @@ public class ChestEvent : MonoBehaviour {
 			return ;
 		light.SetActive(true);
 		isShowLight = true;
-		if(ca == 0){
+		if(ca == (int)ObjectCategory.Coin){
 			label.text = "*"+num;
 			// num is cleared after use, so a later CreateReward with ca 0 shows "*0".
 			num = 0;
@@ -155,7 +155,7 @@ public class ChestEvent : MonoBehaviour {
 		prizesObject.transform.eulerAngles = modelEuler;
 
         ((CoinPusherObject)prizesObject.GetComponent("CoinPusherObject")).ShowPartical(false);
-		if(ca == 1)
+		if(ca == (int)ObjectCategory.Prize)
 			prizesObject.renderer.material.mainTexture = ResourcesCenter.getInstance().GetPrizeTexure(num, 0);
 		MeshCollider meshCollider = prizesObject.GetComponent("MeshCollider") as MeshCollider ;
         if (meshCollider!=null){ meshCollider.enabled = false; }

@@ -240,7 +240,7 @@ public class CoinPusherObject : MonoBehaviour
                     // A count of 1 records a single captured prize.
                     CoinPusherObjectData prize = new CoinPusherObjectData((int)category,number,type,1);
                     DataCenter.getInstance().savePrize(prize);
-                    CoinPush.instance.Born3DFont(4);
+                    CoinPush.instance.Born3DFont((int)Font3DNumber.Font_Prize);
                     break;
                 case ObjectCategory.Collection:
                     if (!gameObject.activeSelf) {
@@ -260,14 +260,14 @@ public class CoinPusherObject : MonoBehaviour
                         UIcenter.getInstance().BuildUnlockLevelWindow();
                     }
                     ObjectPool.instance.objectEnPool(gameObject);
-                    CoinPush.instance.Born3DFont(1);
+                    CoinPush.instance.Born3DFont((int)Font3DNumber.Font_Collection);
                     break;
                 case ObjectCategory.BonusItem:
                     if (!gameObject.activeSelf) {
                         return;
                     }
                     ObjectPool.instance.objectEnPool(gameObject);
-                    CoinPush.instance.Born3DFont(0);
+                    CoinPush.instance.Born3DFont((int)Font3DNumber.Font_BonusItem);
                     switch ((BonusItemNumber)number)
                     {
                         case BonusItemNumber.BigCoin_5:

@@ -109,7 +109,7 @@ public class ComboEvent : MonoBehaviour {
 			case 3:ShowButton(1);canGetCoinNum = (int)(num_getin * peilv_Y2);coinLabel.text = canGetCoinNum.ToString();isFullYellow = true;break;
 			case 4:ShowButton(2);canGetCoinNum = (int)(num_getin * peilv_Y3);coinLabel.text = canGetCoinNum.ToString();isFullYellow = true;break;
 		}
-		water_Yellow.value = (float)(num_getin)/(128);
+		water_Yellow.value = (float)num_getin/kedu_Y3;
 		// Each coin resets the purple bar, so purple only counts uninterrupted chip hits.
 		EmptyPurple();
 		
@@ -133,11 +133,11 @@ public class ComboEvent : MonoBehaviour {
 		num_getin = 0;
 		hitSprite.color = hitHideColor;
 		coinLabel.text = string.Empty;
-		water_Yellow.value = (float)(num_getin)/(128);
+		water_Yellow.value = (float)num_getin/kedu_Y3;
 	}
 	public void EmptyPurple(){
 		num_getout = 0;
-		water_Purlue.value = (float)(num_getout)/(12);
+		water_Purlue.value = (float)num_getout/kedu_P3;
 	}
 	private void makeHitScale1(){
 		hit.transform.localScale = middleScale_Hit;

@@ -259,7 +259,7 @@ public class DataCenter
 		// The upper bound is exclusive, so every entry of the list can be chosen.
 		int index = UnityEngine.Random.Range(0, prizeRateArray.Count);
 		
-		CoinPusherObjectData cpo = new CoinPusherObjectData(1,
+		CoinPusherObjectData cpo = new CoinPusherObjectData((int)ObjectCategory.Prize,
 																Convert.ToInt32(prizeRateArray[index]) / Config.int_OnePrizeTypeCount,
 																Convert.ToInt32(prizeRateArray[index]) % Config.int_OnePrizeTypeCount,
 																0);
@@ -273,7 +273,7 @@ public class DataCenter
 		
 		int index = UnityEngine.Random.Range(0, bonusItemRateArray.Count);
 		
-		CoinPusherObjectData cpo = new CoinPusherObjectData(3,
+		CoinPusherObjectData cpo = new CoinPusherObjectData((int)ObjectCategory.BonusItem,
 																Convert.ToInt32(bonusItemRateArray[index]),
 																0,
 																0);
@@ -303,10 +303,9 @@ public class DataCenter
 		
 		for(int i=0; i<cposArray.Length; i++)
 		{
-			if(cposArray[i].category == 2)
+			if(cposArray[i].category == (int)ObjectCategory.Collection)
 			{
-				// Board objects of category 2 are collections; their number is used directly as an
-				// index.
+				// A collection on the board has its number used directly as an index.
 				collectionsgets[cposArray[i].number] =1;
 			}
 		}
@@ -317,7 +316,7 @@ public class DataCenter
 		{
 			if(collectionsgets[j] == 0)
 			{
-                CoinPusherObjectData cpodata = new CoinPusherObjectData(2, j, 0, 0);
+                CoinPusherObjectData cpodata = new CoinPusherObjectData((int)ObjectCategory.Collection, j, 0, 0);
 				ungets.Add(cpodata);
 			}
 		}

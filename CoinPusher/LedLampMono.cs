@@ -15,13 +15,13 @@ public class LedLampMono : MonoBehaviour {
 	
 	public void turnOn(){
 		switch(index){
-		case 0:
+		case (int)LedLightColor.Red_3:
 			gameObject.renderer.material = Color_R;
 			break;
-		case 1:
+		case (int)LedLightColor.Blue_N:
 			gameObject.renderer.material = Color_B;
 			break;
-		case 2:
+		case (int)LedLightColor.Yellow_1:
 			gameObject.renderer.material = Color_Y;
 			break;			
 		}

@@ -59,14 +59,14 @@ public class LedLightMono : MonoBehaviour {
 			playLightHitSound(type);
 			return type;
 		case LightRuningType.RedLight:
-			playLightHitSound(0);
+			playLightHitSound((int)LedLightColor.Red_3);
 			return redLightShining ();
 		case LightRuningType.BlueLight:
-			playLightHitSound(1);
+			playLightHitSound((int)LedLightColor.Blue_N);
 			return blueLightShining ();
 		}
-		playLightHitSound(2);
-		return 2;
+		playLightHitSound((int)LedLightColor.Yellow_1);
+		return (int)LedLightColor.Yellow_1;
 	}
 
 	//红蓝灯
@@ -177,7 +177,7 @@ public class LedLightMono : MonoBehaviour {
 		// Re-lights the steady red lamps once blinking ends, since shining always leaves them off.
 		Invoke ("redLight", Config.shiningStep * Config.time_LedMaxShining + waittime);
 		
-		return 0;
+		return (int)LedLightColor.Red_3;
 	}
 	private int blueLightShining(){
 		
@@ -193,7 +193,7 @@ public class LedLightMono : MonoBehaviour {
 		ledlamp = LEDLAMPS[21];		
 		ledlamp.lightHit ();
 		Invoke ("blueLight", Config.shiningStep * Config.time_LedMaxShining + waittime);
-		return 1;
+		return (int)LedLightColor.Blue_N;
 	}
 	
 	//恢复正常
@@ -221,13 +221,13 @@ public class LedLightMono : MonoBehaviour {
 	
 	private void playLightHitSound(int index){
 		switch(index){
-		case 0:
+		case (int)LedLightColor.Red_3:
 			SoundCenter.getInstance().Play(SoundLiabry.deadbox_red.ToString());
 			break;
-		case 1:
+		case (int)LedLightColor.Blue_N:
 			SoundCenter.getInstance().Play(SoundLiabry.deadbox_blue.ToString());
 			break;
-		case 2:
+		case (int)LedLightColor.Yellow_1:
 			SoundCenter.getInstance().Play(SoundLiabry.deadbox_yellow.ToString());
 			break;
 		}

@@ -210,29 +210,28 @@ public class LeverUpWindow : MonoBehaviour
         int coinC =  DataCenter.getInstance().getCurrentLevelFreeCoin();
         
         // Slots are filled in order: coins, then prize, bonus and collection. Coins count only
-        // when above 0. For the others -1 means none, and 0 still makes a chest. The ca codes are
-        // 0, 1, 3 and 2.
+        // when above 0. For the others -1 means none, and 0 still makes a chest.
         if(coinC > 0)
         {
-            rewardData[rewradIndex].ca = 0;
+            rewardData[rewradIndex].ca = (int)ObjectCategory.Coin;
             rewardData[rewradIndex].nu = coinC;
             rewradIndex ++;
         }
         if (prizeC > -1) 
         {
-            rewardData[rewradIndex].ca = 1;
+            rewardData[rewradIndex].ca = (int)ObjectCategory.Prize;
             rewardData[rewradIndex].nu = prizeC;
             rewradIndex ++;
         }
         if (bonusC > -1) 
         {
-            rewardData[rewradIndex].ca = 3;
+            rewardData[rewradIndex].ca = (int)ObjectCategory.BonusItem;
             rewardData[rewradIndex].nu = bonusC;
             rewradIndex ++;
         }
         if (collectionC > -1) 
         {
-            rewardData[rewradIndex].ca = 2;
+            rewardData[rewradIndex].ca = (int)ObjectCategory.Collection;
             rewardData[rewradIndex].nu = collectionC;
             rewradIndex ++;
         }

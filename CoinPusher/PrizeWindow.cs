@@ -82,7 +82,7 @@ public class PrizeWindow : MonoBehaviour
 
 		// Sell price is per row, so every prize on one shelf sells for the same coins; index order
 		// must match shelf order.
-		prices = new int[10];
+		prices = new int[Config.int_RowOfPrize];
 		prices[0] = PrizeConfig.sell_Dice;
 		prices[1] = PrizeConfig.sell_Melon;
 		prices[2] = PrizeConfig.sell_Watch;
@@ -334,7 +334,7 @@ public class PrizeWindow : MonoBehaviour
 			DataCenter.getInstance().setMaxCointCount(spawnMaxCoinPrize + PrizeConfig.ec_Hat);
 			break;
 		case 8:
-			CoinPusherObjectData gloves = new CoinPusherObjectData(3, 4, 0, 1);
+			CoinPusherObjectData gloves = new CoinPusherObjectData((int)ObjectCategory.BonusItem, (int)BonusItemNumber.Shake, 0, 1);
 			GameObject obj = ObjectPool.instance.getObjectPrefab(gloves);
 			// Keep the prefab's name; the instance would otherwise get a "(Clone)" suffix.
 			GameObject objInstance = (GameObject)Instantiate(obj);
@@ -342,7 +342,7 @@ public class PrizeWindow : MonoBehaviour
 			ObjectPool.instance.addRewardObjectsToQueue(objInstance);
 			break;
 		case 9:
-			CoinPusherObjectData car = new CoinPusherObjectData(3, 5, 0, 1);
+			CoinPusherObjectData car = new CoinPusherObjectData((int)ObjectCategory.BonusItem, (int)BonusItemNumber.SpeedDown, 0, 1);
 			GameObject obj1 = ObjectPool.instance.getObjectPrefab(car);
 			GameObject objInstance1 = (GameObject)Instantiate(obj1);
 			objInstance1.name = obj1.name;

@@ -19,13 +19,13 @@ public class PushBoardEvent : MonoBehaviour {
 		case 0:
 			break;
 		case 1:
-			CoinPush.instance.Born3DFont(5);	//BONUS TIME
+			CoinPush.instance.Born3DFont((int)Font3DNumber.Font_BonusTime);
 			break;
 		case 2:
-			CoinPush.instance.Born3DFont(3);	//SUPER BONUS
+			CoinPush.instance.Born3DFont((int)Font3DNumber.Font_SuperBonus);
 			break;
 		default:
-			CoinPush.instance.Born3DFont(2);	//EXTRA BONUS
+			CoinPush.instance.Born3DFont((int)Font3DNumber.Font_ExtraBonus);
 			break;
 		}
 		
