@@ -238,12 +238,10 @@ public class CoinPush : MonoBehaviour
     /// </summary>
     public void ObjectGenerateControl(int lightColor)
     {
-        int xNum = 0;
         UIcenter.getInstance().Increase_Coin(1);
         switch (lightColor) {
             case (int)LedLightColor.Yellow_1:
-                xNum = DataCenter.getInstance().getBonusNumber();
-                AddGenerateCoin(xNum);
+                AddGenerateCoin(DataCenter.getInstance().getBonusNumber());
                 break;
             case (int)LedLightColor.Red_3:
                 addBonusNumber(Config.int_BonusStep);
@@ -416,9 +414,8 @@ public class CoinPush : MonoBehaviour
 
     public void Born3DFont(int number)
     {
-        GameObject go = null;
         CoinPusherObjectData cpd = new CoinPusherObjectData((int)ObjectCategory.Font3D, number, 0, 0);
-        go = ObjectPool.instance.objectDePool(cpd);
+        GameObject go = ObjectPool.instance.objectDePool(cpd);
         if (go != null) {
             go.transform.position = font3DBornPoint.transform.position;
             go.transform.parent = CoinRoot.transform;

@@ -238,7 +238,7 @@ public class CoinPusherObject : MonoBehaviour
                     }
                     ObjectPool.instance.objectEnPool(gameObject);
                     // A count of 1 records a single captured prize.
-                    CoinPusherObjectData prize = new CoinPusherObjectData((int)category,number,type,1);
+                    CoinPusherObjectData prize = new CoinPusherObjectData(category,number,type,1);
                     DataCenter.getInstance().savePrize(prize);
                     CoinPush.instance.Born3DFont((int)Font3DNumber.Font_Prize);
                     break;
@@ -252,7 +252,7 @@ public class CoinPusherObject : MonoBehaviour
                     }
 
                     ObjectPool.instance.objectEnPool(gameObject);
-                    CoinPusherObjectData cdata = new CoinPusherObjectData((int)category, number, type, 1);
+                    CoinPusherObjectData cdata = new CoinPusherObjectData(category, number, type, 1);
                     // A true result means the collection unlocked something, so the unlock window
                     // is shown.
                     if (DataCenter.getInstance().saveCollection(cdata))

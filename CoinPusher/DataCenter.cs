@@ -191,11 +191,10 @@ public class DataCenter
 	
 	private void refreshRateArray()
 	{
-		int maxLevel;
 		// Each prize kind covers int_OnePrizeTypeCount consecutive ids, so unlocking through kind
 		// k enables ids 0 to (k+1)*count-1. For example, with 4 per kind and prizeUnlockTo 2, ids
 		// 0 to 11.
-		maxLevel = (userProfile.prizeUnlockTo + 1) * Config.int_OnePrizeTypeCount - 1;
+		int maxLevel = (userProfile.prizeUnlockTo + 1) * Config.int_OnePrizeTypeCount - 1;
 		int startLevel;
 		int arrayCount = prizeRateArray.Count;
 		// The arrays only grow: the search resumes after the last id already added, so calling
@@ -259,11 +258,10 @@ public class DataCenter
 		// The upper bound is exclusive, so every entry of the list can be chosen.
 		int index = UnityEngine.Random.Range(0, prizeRateArray.Count);
 		
-		CoinPusherObjectData cpo = new CoinPusherObjectData((int)ObjectCategory.Prize,
+		return new CoinPusherObjectData((int)ObjectCategory.Prize,
 																Convert.ToInt32(prizeRateArray[index]) / Config.int_OnePrizeTypeCount,
 																Convert.ToInt32(prizeRateArray[index]) % Config.int_OnePrizeTypeCount,
 																0);
-		return cpo;
 	}
 	
 	public CoinPusherObjectData getBonusItem()
@@ -273,11 +271,10 @@ public class DataCenter
 		
 		int index = UnityEngine.Random.Range(0, bonusItemRateArray.Count);
 		
-		CoinPusherObjectData cpo = new CoinPusherObjectData((int)ObjectCategory.BonusItem,
+		return new CoinPusherObjectData((int)ObjectCategory.BonusItem,
 																Convert.ToInt32(bonusItemRateArray[index]),
 																0,
 																0);
-		return cpo;
 	}
 	
 	public ArrayList getCollection(GameObject root)
@@ -593,8 +590,7 @@ public class DataCenter
 	public Dictionary<int,int> loadPrizes()
 	{
 		Dictionary<int,int> prizes = new Dictionary<int, int> ();
-		string condition = String.Empty;
-		using (SqliteDataReader re = dbAccess.ReadFullTable("prize", condition))
+		using (SqliteDataReader re = dbAccess.ReadFullTable("prize", String.Empty))
         {
         	while (re.Read ())
 				prizes.Add(re.GetInt32(re.GetOrdinal("id")), re.GetInt32(re.GetOrdinal("count")));
@@ -604,8 +600,7 @@ public class DataCenter
 	
 	public bool saveCollection(CoinPusherObjectData cpo)
 	{
-		int number = cpo.number;
-		string condition = "number = " + number;
+		string condition = "number = " + cpo.number;
 		using(SqliteDataReader re = dbAccess.UpdateOrIgnore ("collection", new string[]{"count"}, new string[]{"count+" + cpo.count}, condition)){}
 		using(SqliteDataReader re = dbAccess.InsertOrIgnoreInto("collection", new string[]{cpo.number + String.Empty, cpo.count + String.Empty})){}
 		
@@ -631,8 +626,7 @@ public class DataCenter
 	public Dictionary<int,int> loadCollections()
 	{
 		Dictionary<int,int> collections = new Dictionary<int, int> ();
-		string condition = String.Empty;
-		using (SqliteDataReader re = dbAccess.ReadFullTable("collection", condition))
+		using (SqliteDataReader re = dbAccess.ReadFullTable("collection", String.Empty))
         {
         	while (re.Read ())
 				collections.Add(re.GetInt32(re.GetOrdinal("number")), re.GetInt32(re.GetOrdinal("count")));
@@ -701,8 +695,7 @@ public class DataCenter
 		gameDataDictionary.Add("prizes", prizesDict);
 		gameDataDictionary.Add("collections", collectionsDict);
 		gameDataDictionary.Add("sceneinfo", mapData.getSceneInfoForJson());
-		string serializedData = Json.Serialize(gameDataDictionary);
-		return serializedData;
+		return Json.Serialize(gameDataDictionary);
 	}
 	
 	public void jsonStringToGameData(string json)

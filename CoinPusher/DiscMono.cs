@@ -39,7 +39,7 @@ public class DiscMono : MonoBehaviour {
 			CancelInvoke("calculateEulerAngles");
 			// A pending speed change's normalRotate would end the pause early.
 			CancelInvoke("normalRotate");
-			Invoke("normalRotate", (float)Config.DiscWaitTime);
+			Invoke("normalRotate", Config.DiscWaitTime);
 		}
 	}
 	/// <summary>
@@ -50,14 +50,14 @@ public class DiscMono : MonoBehaviour {
 			return;
 		}
 		Config.float_DiscRotateSpeed = Config.float_DiscRotateSpeedUp;
-		Invoke("normalRotate", (float)Config.DiscWaitTime);
+		Invoke("normalRotate", Config.DiscWaitTime);
 	}
 	public void speedDown(){
 		if(!isRotateNormal){
 			return ;
 		}
 		Config.float_DiscRotateSpeed = Config.float_DiscRotateSpeedDown;
-		Invoke("normalRotate", (float)Config.DiscWaitTime);
+		Invoke("normalRotate", Config.DiscWaitTime);
 	}
 	public void stopRotateIm(){
 		isRotateNormal = false;

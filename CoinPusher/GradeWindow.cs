@@ -139,7 +139,7 @@ public class GradeWindow : MonoBehaviour
 			
 			model3D = Instantiate(crowns[showModelIndex] ,modelPos.position, objectEulerBase) as GameObject ;
 			model3D.transform.localScale = modelScale;
-			model3D.transform.parent = (modelPos).transform;
+			model3D.transform.parent = modelPos;
 			
 			model3D.layer = 11;
 			

@@ -101,8 +101,6 @@ public class ItemsWindow : MonoBehaviour
         // Target y for the spring scrolls, 160 below the scroll view's world y.
         scroolViewBaseY = scrollView.transform.position.y-160;
 
-        Vector3 v = new Vector3 (gridWidth+scroolViewBaseX,scroolViewBaseY,scrollView.transform.position.z);
-
         OnUpdateMashAndParticle ();
         NativeBridge.getInstance().hidBannerAds();
     }
@@ -120,7 +118,6 @@ public class ItemsWindow : MonoBehaviour
         // The map nearest to center becomes showMapIndex. Because of <=, a tie goes to the later
         // map. This runs every frame, so once the scroll settles it overrides the index set by the
         // arrow buttons.
-        int index = 0;
         float temp = Vector3.Distance(center.position,maps[0].transform.position);
         for(int i=0;i < maps.Length;i++)
         {

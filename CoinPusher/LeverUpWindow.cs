@@ -243,8 +243,7 @@ public class LeverUpWindow : MonoBehaviour
         {
             float factor = this.chestPrb.GetComponent<UISprite>().localSize.x/1000;
             indent = factor - 0.06f + this.spacingFactor;
-            Vector3 v = new Vector3(0,0,0);
-            v = bornPoint.position;
+            Vector3 v = bornPoint.position;
             v.x += indent;
 
             GameObject go = Instantiate(chestPrb, v , chestPrb.transform.rotation ) as GameObject;
@@ -274,11 +273,9 @@ public class LeverUpWindow : MonoBehaviour
                     indent = factor - (rewradIndex-1)*(factor/2) + 0.04f + this.indentFactor;
                     break;
             }
-            Vector3 v = new Vector3(0,0,0);
-            
             for(int i=0; i < rewradIndex; i++)
             {
-                v = bornPoint.position;
+                Vector3 v = bornPoint.position;
                 v.x += indent + spacing * i;
                 GameObject go = Instantiate(chestPrb, v , chestPrb.transform.rotation ) as GameObject;
                 go.transform.parent = bornPoint;

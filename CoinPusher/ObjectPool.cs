@@ -33,14 +33,13 @@ public class ObjectPool : MonoBehaviour {
 		objectsUnuse = new Dictionary<string, List<GameObject>>();
 		objectDictionary = new Dictionary<string, GameObject>();
 		// Prefabs past the end of objectsBufferSize get objectsBufferDefaultSize copies each.
-		int bufferDefaultSize = objectsBufferDefaultSize;
 		int count = 0;
 		foreach(GameObject prefab in objectsPrefab) {		
 			int BufferSize;
 			if(count < objectsBufferSize.Length) {
 				BufferSize = objectsBufferSize[count++];
 			}else{
-				BufferSize = bufferDefaultSize;
+				BufferSize = objectsBufferDefaultSize;
 			}			
 			List<GameObject> unuse = new List<GameObject>();			
 			for(int i = 0; i < BufferSize; i++) {
@@ -146,8 +145,7 @@ public class ObjectPool : MonoBehaviour {
 		obj.transform.parent = containerObject.transform;
 		obj.rigidbody.velocity = ZeroVector3;
 		obj.rigidbody.angularVelocity = ZeroVector3;
-		string str = obj.name;
-		List<GameObject> unuse = objectsUnuse[str];
+		List<GameObject> unuse = objectsUnuse[obj.name];
 		unuse.Add(obj);
 	}
 	

@@ -163,8 +163,7 @@ public class PieMenu : MonoBehaviour
         centerPos = uicamere.WorldToScreenPoint(center.transform.position);
         UpdateTheme();
 		CheckButton();
-        // The radius is the screen-space distance between the wheel pivot and the center point,
-        // and ResetPos uses it.
+        // The radius is the screen-space distance between the wheel pivot and the center point.
         radius = Mathf.Abs(uicamere.WorldToScreenPoint(transform.position).y - centerPos.y);
     }
 	
@@ -275,10 +274,6 @@ public class PieMenu : MonoBehaviour
     
     public void ResetPos()
     {
-   		 // This value is never used afterwards, and the snap depends only on the fixed 1°-per-tick
-   		 // rotation below.
-   		 float rotate = Mathf.Asin(LastDis / 2 / radius) * 180 / 3.1415927f;
-
 		 rotateSpeed = 1.0f;
             
 		 // The wheel turns 1° per tick toward the selected button, depending on which side of

@@ -122,8 +122,7 @@ public class ResourcesCenter
 		if(index >= prizeTex.Count){
 			return null;
 		}
-		Texture temp = ((PrizeTexture)prizeTex[index]).texture;
-		return temp;
+		return ((PrizeTexture)prizeTex[index]).texture;
 	}
 	public Texture GetPrizeTexure(int index){
 		if(((PrizeTexture)prizeTex[index]).texture == null){

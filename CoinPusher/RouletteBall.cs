@@ -27,10 +27,9 @@ public class RouletteBall : MonoBehaviour {
 	}
 	void FixedUpdate () {
 
-		float d = Mathf.Sqrt (transform.position.x * transform.position.x + transform.position.z * transform.position.z);
 		// Angle of the ball from a fixed reference direction, converted to degrees and offset by
 		// the disc's own turn.
-		float angle = 360 - (float)angleBetweenCoords(0,0,0,-0.0636446f,transform.position.x,transform.position.z)*180/(float)3.1415926 - disc.transform.eulerAngles.y;
+		float angle = 360 - angleBetweenCoords(0,0,0,-0.0636446f,transform.position.x,transform.position.z)*180/3.1415926f - disc.transform.eulerAngles.y;
 		// Each pocket spans 360/38 degrees (about 9.47), e.g. 100 degrees is pocket index 10;
 		// angles below 0 or at 360 wrap round the wheel.
 		int pocket = (int)((angle % 360 + 360) / (360f / numbers.Length)) % numbers.Length;
