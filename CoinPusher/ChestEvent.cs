@@ -60,9 +60,9 @@ public class ChestEvent : MonoBehaviour {
 	/// ca selects the reward kind: -1 shows nothing, 0 shows a count label, 1 also gets a prize
 	/// texture.
 	/// </summary>
-	public void SetReward(RewardData temp){
-		ca = temp.ca;
-		num = temp.nu;
+	public void SetReward(RewardData reward){
+		ca = reward.ca;
+		num = reward.nu;
 	}
 	
 	public void StartOpen(){

@@ -52,13 +52,13 @@ public class DataCenter
         string mapdbFilePath = Application.persistentDataPath + "/map.db";
 
         // copy map.db to writable Application.persistentDataPath		
-        TextAsset binAsset = Resources.Load("map", typeof(TextAsset)) as TextAsset;		
-        File.WriteAllBytes(mapdbFilePath, binAsset.bytes);
+        TextAsset mapAsset = Resources.Load("map", typeof(TextAsset)) as TextAsset;		
+        File.WriteAllBytes(mapdbFilePath, mapAsset.bytes);
        
 		// copy data.db to writable Application.persistentDataPath
 		if (!File.Exists (databaseFilePath)) {
-			TextAsset binAsset1 = Resources.Load ("data", typeof(TextAsset)) as TextAsset;
-			File.WriteAllBytes (databaseFilePath, binAsset1.bytes);
+			TextAsset dataAsset = Resources.Load ("data", typeof(TextAsset)) as TextAsset;
+			File.WriteAllBytes (databaseFilePath, dataAsset.bytes);
 		}
 		
 		dbAccess = new DbAccess ("Data Source=" + databaseFilePath);

@@ -335,18 +335,18 @@ public class PrizeWindow : MonoBehaviour
 			break;
 		case 8:
 			CoinPusherObjectData gloves = new CoinPusherObjectData((int)ObjectCategory.BonusItem, (int)BonusItemNumber.Shake, 0, 1);
-			GameObject obj = ObjectPool.instance.getObjectPrefab(gloves);
+			GameObject glovesPrefab = ObjectPool.instance.getObjectPrefab(gloves);
 			// Keep the prefab's name; the instance would otherwise get a "(Clone)" suffix.
-			GameObject objInstance = (GameObject)Instantiate(obj);
-			objInstance.name = obj.name;
-			ObjectPool.instance.addRewardObjectsToQueue(objInstance);
+			GameObject glovesReward = (GameObject)Instantiate(glovesPrefab);
+			glovesReward.name = glovesPrefab.name;
+			ObjectPool.instance.addRewardObjectsToQueue(glovesReward);
 			break;
 		case 9:
 			CoinPusherObjectData car = new CoinPusherObjectData((int)ObjectCategory.BonusItem, (int)BonusItemNumber.SpeedDown, 0, 1);
-			GameObject obj1 = ObjectPool.instance.getObjectPrefab(car);
-			GameObject objInstance1 = (GameObject)Instantiate(obj1);
-			objInstance1.name = obj1.name;
-			ObjectPool.instance.addRewardObjectsToQueue(objInstance1);
+			GameObject carPrefab = ObjectPool.instance.getObjectPrefab(car);
+			GameObject carReward = (GameObject)Instantiate(carPrefab);
+			carReward.name = carPrefab.name;
+			ObjectPool.instance.addRewardObjectsToQueue(carReward);
 			break;
 		}
 	}
