@@ -26,7 +26,7 @@ public class BootedGame
 	}
 }
 
-// Job 28: a paid purchase (only a test may make the store's billing paid).
+// A paid purchase (only a test may make the store's billing paid).
 [Collection("InProcess")]
 public class PurchaseTests
 {

@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on, by part. DataCenter and DbAccess run on fresh installs of their own;
+// The rules the game rests on, by part. DataCenter and DbAccess run on fresh installs of their own;
 // UIcenter needs the booted game; NativeBridge reads the online parameters of a data folder.
 [Collection("InProcess")]
 public class RuleTests

@@ -3,11 +3,11 @@ using System.Linq;
 using Xunit;
 using static Start;
 
-// One test a job of shared/JOBS.md, through the start as a player drives it.
-public class StartJobTests
+// The level wheel and the game board, through the start as a player drives it.
+public class GameTests
 {
 	[Fact]
-	public void Job01_FirstStartCopiesDatabasesGrantsStoreAndGoesToSelectLevel()
+	public void FirstStartCopiesDatabasesGrantsStoreAndGoesToSelectLevel()
 	{
 		string data = NewData();
 		string o = Run(data, "show");
@@ -26,7 +26,7 @@ public class StartJobTests
 	const string Diamonds = @"diamonds: (\d+)";
 
 	[Fact]
-	public void Job02_WheelTurnsToTheNextSceneThenComingSoonAndBack()
+	public void WheelTurnsToTheNextSceneThenComingSoonAndBack()
 	{
 		string o = Run(NewData(), "press PieMenu.OnChickNextLevel", "wait 2", "show", "press PieMenu.OnChickNextLevel", "wait 2", "show", "swipe 400", "wait 2", "show");
 		string[] shows = o.Split("> show");
@@ -39,7 +39,7 @@ public class StartJobTests
 	}
 
 	[Fact]
-	public void Job03_AnUnlockedSceneLoadsItsGameSceneALockedOneDoesNothing()
+	public void AnUnlockedSceneLoadsItsGameSceneALockedOneDoesNothing()
 	{
 		string data = NewData();
 		string locked = Run(data, "press PieMenu.OnChickNextLevel", "wait 2", Enter, "wait 1", "show");
@@ -50,7 +50,7 @@ public class StartJobTests
 	}
 
 	[Fact]
-	public void Job04_UnlockingTheSecondSceneSpendsDiamondsOrAsksForMore()
+	public void UnlockingTheSecondSceneSpendsDiamondsOrAsksForMore()
 	{
 		string o = Run(NewData(), "press PieMenu.OnChickNextLevel", "wait 2", "press LevelWindow.OnClickLock_Level2", "press LevelWindow.OnClickYes", "show",
 			Enter, "wait 1", "show", "quit");
@@ -67,7 +67,7 @@ public class StartJobTests
 	}
 
 	[Fact]
-	public void Job05_SignInAndOutSwapTheButtonsAndSignedInTheLeaderboardOpens()
+	public void SignInAndOutSwapTheButtonsAndSignedInTheLeaderboardOpens()
 	{
 		string o = Run(NewData(), "press LevelWindow.OnClickSignIn", "show", "press LevelWindow.OnClickSigOut", "show",
 			Enter, "wait 1", "press MainWindow.BuildWindow GradeWindow", "press GradeWindow.OnClickLeaderBoard", "press GradeWindow.OnClickGoogle", "press GradeWindow.OnClickLeaderBoard");
@@ -81,7 +81,7 @@ public class StartJobTests
 	}
 
 	[Fact]
-	public void Job06_SigningInWithARicherCloudSaveRestoresIt()
+	public void SigningInWithARicherCloudSaveRestoresIt()
 	{
 		string a = NewData(), b = Path.Combine(Path.GetDirectoryName(a), "other");
 		Run(a, Cmds("press LevelWindow.OnClickSignIn", Enter, "wait 1", Catch(31), "wait 1"));
@@ -93,7 +93,7 @@ public class StartJobTests
 	}
 
 	[Fact]
-	public void Job07_ATapDropsOneCoinButNoneWithinHalfASecondOrOverTheUi()
+	public void ATapDropsOneCoinButNoneWithinHalfASecondOrOverTheUi()
 	{
 		string o = Run(NewData(), Enter, "wait 1", "tap", "tap", "wait 0.2", "tap", "wait 0.5", "tap ui", "show", "wait 430", "tap", "wait 0.5", "tap", "show");
 		string[] shows = o.Split("> show");
@@ -105,7 +105,7 @@ public class StartJobTests
 	}
 
 	[Fact]
-	public void Job08_CoinsRefillOneAtATimeUntilTheCapThenTheTimerHides()
+	public void CoinsRefillOneAtATimeUntilTheCapThenTheTimerHides()
 	{
 		string o = Run(NewData(), Enter, "wait 1", "show", "wait 20", "show",
 			"press MainWindow.BuildWindow BonusWindow", "press BonusWindow.OnClick_50Coin", "press BonusWindow.OnClick_Yes", "press BonusWindow.Clear", "wait 22", "show");
@@ -118,7 +118,7 @@ public class StartJobTests
 	}
 
 	[Fact]
-	public void Job09_TheGetBoxGivesXpForCoinsShelvesPrizesAndRunsBonusItems()
+	public void TheGetBoxGivesXpForCoinsShelvesPrizesAndRunsBonusItems()
 	{
 		string o = Run(NewData(), Cmds(Enter, "wait 1", Catch(1), "show",
 			"press MainWindow.BuildWindow BonusWindow", "press BonusWindow.OnClick_RandomPrize", "press BonusWindow.OnClick_Yes",
@@ -133,7 +133,7 @@ public class StartJobTests
 	}
 
 	[Fact]
-	public void Job10_TheDeadBoxGivesACoinBackAndCountsTheCombo()
+	public void TheDeadBoxGivesACoinBackAndCountsTheCombo()
 	{
 		string o = Run(NewData(), Cmds(Enter, "wait 1", "tap", "wait 0.5", "show", "trigger DeadBox Coin_1", "show"));
 		string[] shows = o.Split("> show");
@@ -148,7 +148,7 @@ public class StartJobTests
 	}
 
 	[Fact]
-	public void Job11_AFullBonusMeterPoursTwiceItsMaximumAndGoesBackToZero()
+	public void AFullBonusMeterPoursTwiceItsMaximumAndGoesBackToZero()
 	{
 		// The bonus is bought up to its maximum of 20; the next red LED hit adds 2 and fills the meter.
 		string o = Run(NewData(), Cmds(Enter, "wait 1", "press MainWindow.BuildWindow BonusWindow", "press BonusWindow.OnClick_Bonus10", "press BonusWindow.OnClick_Yes",
@@ -163,7 +163,7 @@ public class StartJobTests
 	}
 
 	[Fact]
-	public void Job12_ThirtyTwoDeadBoxHitsPayComboCoinsThatFlyIn()
+	public void ThirtyTwoDeadBoxHitsPayComboCoinsThatFlyIn()
 	{
 		string o = Run(NewData(), Cmds(Enter, "wait 1", DeadBox(32), "show", "press ComboEvent.OnClickGetCoin", "press ComboEvent.StartFlyCoin", "show",
 			"collide UnderBoard *", "wait 2", "show"));
@@ -175,7 +175,7 @@ public class StartJobTests
 	}
 
 	[Fact]
-	public void Job13_LevelUpStopsTheMachineOpensChestsThenPaysAndRunsAgain()
+	public void LevelUpStopsTheMachineOpensChestsThenPaysAndRunsAgain()
 	{
 		string data = NewData();
 		string o = Run(data, Cmds("press LevelWindow.OnClickSignIn", Enter, "wait 1", Catch(31), "wait 4", "show",

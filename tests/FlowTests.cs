@@ -5,8 +5,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static Start;
 
-// Jobs 14-27 of shared/JOBS.md: the game screen's windows and flow, through the start as a player drives it.
-public class FlowJobTests
+// The game screen's windows and flow, through the start as a player drives it.
+public class FlowTests
 {
 	static readonly string[] Enter = { "press GM_Level.OnClickLevel", "wait 1" };
 
@@ -41,7 +41,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job14_MenuSoundIsKeptAcrossRunsAndItsButtonsRateShareHelpAndReturn()
+	public void MenuSoundIsKeptAcrossRunsAndItsButtonsRateShareHelpAndReturn()
 	{
 		string data = NewData();
 		Run(data, Cmds(Enter, "press MainWindow.BuildWindow MenuWindow", "press MenuWindow.SetSoundState"));
@@ -60,7 +60,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job15_CoinWindowCountsDownThenGives50FreeCoinsAndTheVideo5()
+	public void CoinWindowCountsDownThenGives50FreeCoinsAndTheVideo5()
 	{
 		string data = NewData();
 		string first = Run(data, Cmds(Enter, "press MainWindow.BuildWindow CoinWindow", "wait 1.1", "show"));
@@ -75,7 +75,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job16_BonusWindowBuysCoinsCoinTimeAndPrizesForDiamondsAndWithTooFewPromptsTheShop()
+	public void BonusWindowBuysCoinsCoinTimeAndPrizesForDiamondsAndWithTooFewPromptsTheShop()
 	{
 		string data = Installed();
 		Sql(data, "update profile set prize_unlock_to=0");
@@ -98,7 +98,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job17_PrizeShelvesShowCountsSellAPrizeAndTradeAFullRow()
+	public void PrizeShelvesShowCountsSellAPrizeAndTradeAFullRow()
 	{
 		string data = Installed();
 		Sql(data, "insert into prize values(0,2),(1,1),(2,1),(3,1),(4,1)");
@@ -114,7 +114,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job18_ItemsWindowShowsCollectedItemsOpensAndClosesThe3DViewAndTurnsTheMaps()
+	public void ItemsWindowShowsCollectedItemsOpensAndClosesThe3DViewAndTurnsTheMaps()
 	{
 		string data = Installed();
 		Sql(data, "insert into collection values(3,1)");
@@ -129,7 +129,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job19_GradeWindowLightsTheReachedCrownsAndShowsTheTotalXp()
+	public void GradeWindowLightsTheReachedCrownsAndShowsTheTotalXp()
 	{
 		string data = Installed();
 		Sql(data, "update profile set total_xp_count=300000");
@@ -144,7 +144,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job20_RateWindowFromLevel10RatesAndKeepsDontRemind()
+	public void RateWindowFromLevel10RatesAndKeepsDontRemind()
 	{
 		string data = Installed();
 		Sql(data, "update mapinfo set level=9, xp=420 where scene=0");
@@ -157,7 +157,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job21_PauseSetsTheNotificationResumeCancelsItAndTimeAwayGivesCoinsUpToTheCap()
+	public void PauseSetsTheNotificationResumeCancelsItAndTimeAwayGivesCoinsUpToTheCap()
 	{
 		string data = NewData();
 		string o = Run(data, Cmds(Enter, Catch(1), "pause", "resume", "wait 0.1", "quit"));
@@ -173,7 +173,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job22_TheBoardComesBackAfterReturnAndAfterQuit()
+	public void TheBoardComesBackAfterReturnAndAfterQuit()
 	{
 		string data = NewData();
 		string o = Run(data, Cmds(Enter, "tap", "wait 0.6", "tap", "wait 0.6", "show",
@@ -185,7 +185,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job23_BackClosesThePrizeWindowAndRunsTheMachineThenOpensAndClosesTheQuitWindow()
+	public void BackClosesThePrizeWindowAndRunsTheMachineThenOpensAndClosesTheQuitWindow()
 	{
 		string o = Run(NewData(), Cmds(Enter, "press MainWindow.BuildWindow PrizeWindow", "back", "tap", "wait 0.6", "show", "back", "show", "back", "show"));
 		string[] windows = Regex.Matches(o, "(?m)^windows: (.*)$").Select(m => m.Groups[1].Value).ToArray();
@@ -213,7 +213,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job24_TheDiscSpeedsUpThenStopsAndResumes()
+	public void TheDiscSpeedsUpThenStopsAndResumes()
 	{
 		string data = Installed();
 		// A speed-up and a stop item lying on the board.
@@ -227,7 +227,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job25_PushBoardShowsBonusTimeFor20XpOnce()
+	public void PushBoardShowsBonusTimeFor20XpOnce()
 	{
 		string o = Run(NewData(), Cmds(Enter, Catch(20), "press PushBoardEvent.PushBoardEvent1", "show", "press PushBoardEvent.PushBoardEvent1", "show"));
 		Assert.Contains("Font_BonusTime@", After(o, "press PushBoardEvent.PushBoardEvent1"));
@@ -236,7 +236,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job26_RightTapShowsTheRouletteBallThatSpinsSlowsAndStops()
+	public void RightTapShowsTheRouletteBallThatSpinsSlowsAndStops()
 	{
 		string o = Run(NewData(), Cmds(Enter, "show", "rtap", "wait 1", "show", "wait 12", "show"));
 		string[] balls = Regex.Matches(o, "(?m)^roulette: (.*)$").Select(m => m.Groups[1].Value).ToArray();
@@ -250,7 +250,7 @@ public class FlowJobTests
 	}
 
 	[Fact]
-	public void Job27_OnlineParametersShowInterstitialsAtStartAndAfterALevelUpWithTheBannerFromLevel2()
+	public void OnlineParametersShowInterstitialsAtStartAndAfterALevelUpWithTheBannerFromLevel2()
 	{
 		string data = null, o;
 		// 0 is AdMob's interstitial, 1 Chartboost's, 2 Chartboost's more-apps page.
